@@ -13,8 +13,6 @@ using Volo.Abp;
 using Volo.Abp.Domain.Repositories;
 using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
-using Zalvotia.Ics.Utils;
-using Zalvotia.Ics.Production.Components.Models;
 using Zalvotia.Ics.PrefabricationYard.Productions;
 using Volo.Abp.Users;
 using Volo.Abp.Identity;

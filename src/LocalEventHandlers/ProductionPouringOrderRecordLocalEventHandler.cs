@@ -11,7 +11,6 @@ using Volo.Abp.Domain.Entities.Events;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.EventBus;
 using Volo.Abp.Localization;
-using Volo.Abp.UI;
 
 namespace Zalvotia.Ics.Production.LocalEventHandlers
 {

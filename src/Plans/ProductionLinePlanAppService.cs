@@ -6,7 +6,6 @@ using Zalvotia.Ics.PrefabricationYard.Enums;
 using Zalvotia.Ics.PrefabricationYard.Pedestals;
 using Zalvotia.Ics.PrefabricationYard.Productions;
 using Volo.Abp.Caching;
-using Volo.Abp.UI;
 using Microsoft.Extensions.Localization;
 using System.Linq.Dynamic.Core;
 using Microsoft.Extensions.Caching.Distributed;
@@ -32,7 +31,6 @@ using Volo.Abp;
 using Volo.Abp.Auditing;
 using Volo.Abp.Data;
 using Volo.Abp.Guids;
-using Volo.Abp.Timing;
 
 namespace Zalvotia.Ics.Production.Plans
 {

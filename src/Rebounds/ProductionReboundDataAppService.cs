@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Zalvotia.Ics.Production.Rebounds.Dtos;
-using Zalvotia.Ics.Production.Shared.Enums;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Domain.Repositories;
 using System.ComponentModel.DataAnnotations;

@@ -6,7 +6,6 @@ using Zalvotia.Ics.Production.Rebounds.Dtos;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
-using Zalvotia.Ics.Production.Shared.Enums;
 
 namespace Zalvotia.Ics.Production.Rebounds
 {

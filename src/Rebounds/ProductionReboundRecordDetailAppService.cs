@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Zalvotia.Ics.Production.Rebounds.Dtos;
-using Zalvotia.Ics.Production.Shared.Enums;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Domain.Repositories;

@@ -2,7 +2,6 @@ using Zalvotia.Ics.Production.Components;
 using Zalvotia.Ics.Production.Reports.Dtos;
 using Zalvotia.Ics.ProjectManagement.Projects;
 using Zalvotia.Ics.PrefabricationYard.Pedestals;
-using Zalvotia.Ics.MessageCenter.Instances;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -201,6 +201,7 @@ namespace Volo.Abp.Application.Services
         {
             await CheckCreatePolicyAsync();
             var entity = await MapToEntityAsync(input);
+            TryToSetTenantId(entity);
             await Repository.InsertAsync(entity, autoSave: true);
             return await MapToGetOutputDtoAsync(entity);
         }
@@ -229,6 +230,14 @@ namespace Volo.Abp.Application.Services
             var entity = ObjectMapper.Map<TCreateInput, TEntity>(createInput);
             EntityHelper.TrySetGuidId(entity, GuidGenerator.Create);
             return Task.FromResult(entity);
+        }
+
+        protected virtual void TryToSetTenantId(TEntity entity)
+        {
+            if (entity is IMultiTenant && CurrentTenant.Id != null)
+            {
+                typeof(TEntity).GetProperty(nameof(IMultiTenant.TenantId))?.SetValue(entity, CurrentTenant.Id);
+            }
         }
 
         protected virtual Task MapToEntityAsync(TUpdateInput updateInput, TEntity entity)

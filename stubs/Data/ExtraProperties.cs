@@ -21,42 +21,6 @@ namespace Volo.Abp.Data
         ExtraPropertyDictionary ExtraProperties { get; }
     }
 
-    public static class HasExtraPropertiesExtensions
-    {
-        public static bool HasProperty(this IHasExtraProperties source, string name)
-        {
-            return source.ExtraProperties != null && source.ExtraProperties.ContainsKey(name);
-        }
-
-        public static object? GetProperty(this IHasExtraProperties source, string name, object? defaultValue = null)
-        {
-            return source.ExtraProperties != null && source.ExtraProperties.TryGetValue(name, out var value) ? value : defaultValue;
-        }
-
-        public static TProperty GetProperty<TProperty>(this IHasExtraProperties source, string name, TProperty defaultValue = default!)
-        {
-            if (source.ExtraProperties == null || !source.ExtraProperties.TryGetValue(name, out var value) || value == null)
-            {
-                return defaultValue;
-            }
-            return (TProperty)ExtraPropertyConverter.ConvertTo(value, typeof(TProperty))!;
-        }
-
-        public static TSource SetProperty<TSource>(this TSource source, string name, object? value)
-            where TSource : IHasExtraProperties
-        {
-            source.ExtraProperties[name] = value;
-            return source;
-        }
-
-        public static TSource RemoveProperty<TSource>(this TSource source, string name)
-            where TSource : IHasExtraProperties
-        {
-            source.ExtraProperties.Remove(name);
-            return source;
-        }
-    }
-
     /// <summary>Turns what is stored (also a JSON element read back from the database) into the type asked for.</summary>
     public static class ExtraPropertyConverter
     {
@@ -141,6 +105,47 @@ namespace Volo.Abp.Data
             next[filter] = enabled;
             States.Value = next;
             return new DisposeAction(() => States.Value = previous);
+        }
+    }
+}
+
+namespace Volo.Abp
+{
+    using Volo.Abp.Data;
+
+    public static class HasExtraPropertiesExtensions
+    {
+        public static bool HasProperty(this IHasExtraProperties source, string name)
+        {
+            return source.ExtraProperties != null && source.ExtraProperties.ContainsKey(name);
+        }
+
+        public static object? GetProperty(this IHasExtraProperties source, string name, object? defaultValue = null)
+        {
+            return source.ExtraProperties != null && source.ExtraProperties.TryGetValue(name, out var value) ? value : defaultValue;
+        }
+
+        public static TProperty GetProperty<TProperty>(this IHasExtraProperties source, string name, TProperty defaultValue = default!)
+        {
+            if (source.ExtraProperties == null || !source.ExtraProperties.TryGetValue(name, out var value) || value == null)
+            {
+                return defaultValue;
+            }
+            return (TProperty)ExtraPropertyConverter.ConvertTo(value, typeof(TProperty))!;
+        }
+
+        public static TSource SetProperty<TSource>(this TSource source, string name, object? value)
+            where TSource : IHasExtraProperties
+        {
+            source.ExtraProperties[name] = value;
+            return source;
+        }
+
+        public static TSource RemoveProperty<TSource>(this TSource source, string name)
+            where TSource : IHasExtraProperties
+        {
+            source.ExtraProperties.Remove(name);
+            return source;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Volo.Abp.EntityFrameworkCore
                 }
                 if (typeof(ISoftDelete).IsAssignableFrom(clrType) && entityType.BaseType == null)
                 {
-                    GetType().GetMethod(nameof(ConfigureSoftDeleteFilter), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+                    typeof(AbpDbContext<TDbContext>).GetMethod(nameof(ConfigureSoftDeleteFilter), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
                         .MakeGenericMethod(clrType).Invoke(this, new object[] { modelBuilder });
                 }
             }

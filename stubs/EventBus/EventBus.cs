@@ -61,17 +61,18 @@ namespace Volo.Abp.EventBus
 
     public class AbpEventBusModule : AbpModule
     {
-        public override void PreConfigureServices(ServiceConfigurationContext context)
+        /// <summary>Collects the handler classes that the modules registered by convention.</summary>
+        public override void PostConfigureServices(ServiceConfigurationContext context)
         {
             var handlers = new EventHandlerTypeList();
-            context.Services.AddSingleton(handlers);
-            context.Services.OnRegistered(registration =>
+            foreach (var descriptor in context.Services.Where(d => !d.IsKeyedService && d.ImplementationType != null))
             {
-                if (typeof(IEventHandler).IsAssignableFrom(registration.ImplementationType))
+                if (typeof(IEventHandler).IsAssignableFrom(descriptor.ImplementationType))
                 {
-                    handlers.Types.Add(registration.ImplementationType);
+                    handlers.Types.Add(descriptor.ImplementationType!);
                 }
-            });
+            }
+            context.Services.AddSingleton(handlers);
         }
     }
 }

@@ -1,0 +1,7 @@
+using Volo.Abp.Application.Dtos;
+
+namespace Zalvotia.Ics.Production.Infos.Dtos;
+
+public class ProductionProcessesSettingGetListInput : PagedAndSortedResultRequestDto
+{
+}

@@ -1,0 +1,5 @@
+namespace Zalvotia.Ics.Production.Plans.Dtos;
+
+public class CreateProductionLinePlanDto : UpdateProductionLinePlanDto
+{
+}

@@ -1,0 +1,6 @@
+namespace Zalvotia.Ics.Production.Reports.Dtos;
+
+public class ProjectCountListRequestDto
+{
+    public Guid? ProjectId { get; set; }
+}

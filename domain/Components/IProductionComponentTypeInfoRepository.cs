@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Production.Components;
+
+public interface IProductionComponentTypeInfoRepository : IRepository<ProductionComponentTypeInfo, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Production.Infos;
+
+public interface IProductionAreaRepository : IRepository<ProductionArea, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Production.Inspections;
+
+public interface IProductionInspectionBindingRepository : IRepository<ProductionInspectionBinding, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Production.Rebounds;
+
+public interface IProductionReboundRecordDetailRepository : IRepository<ProductionReboundRecordDetail, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.PrefabricationYard.Pedestals;
+
+public interface IPrefabricationYardPedestalRepository : IRepository<PrefabricationYardPedestal, Guid>
+{
+}

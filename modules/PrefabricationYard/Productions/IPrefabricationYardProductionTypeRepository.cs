@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.PrefabricationYard.Productions;
+
+public interface IPrefabricationYardProductionTypeRepository : IRepository<PrefabricationYardProductionType, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.PrefabricationYard.Storages;
+
+public interface IPrefabricationYardStorageRepository : IRepository<PrefabricationYardStorage, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.ProjectManagement.Projects;
+
+public interface IPartProjectRepository : IRepository<PartProject, Guid>
+{
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.SteamCuring.Clients;
+
+public interface ISteamCuringClientRepository : IRepository<SteamCuringClient, Guid>
+{
+}

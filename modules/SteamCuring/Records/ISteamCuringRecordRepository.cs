@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.SteamCuring.Records;
+
+public interface ISteamCuringRecordRepository : IRepository<SteamCuringRecord, Guid>
+{
+}

@@ -1,0 +1,9 @@
+using Volo.Abp.Application;
+using Volo.Abp.Modularity;
+
+namespace Zalvotia.Ics.SteamCuring;
+
+[DependsOn(typeof(AbpDddApplicationModule))]
+public class SteamCuringApplicationModule : AbpModule
+{
+}

@@ -1,0 +1,64 @@
+using System.Security.Claims;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Volo.Abp.Security.Claims;
+using Volo.Abp.Uow;
+using Zalvotia.Ics.Production.Host;
+
+namespace Zalvotia.Ics.Production;
+
+/// <summary>
+/// The application built from the same modules as the host, on its own in-memory SQLite database, with the
+/// admin user signed in; each call runs in its own unit of work.
+/// </summary>
+public abstract class ProductionTestBase : IAsyncLifetime
+{
+    private readonly string _connectionString = $"Data Source=file:{Guid.NewGuid():N}?mode=memory&cache=shared";
+    private SqliteConnection _keepAlive = default!;
+    private ClaimsPrincipal _admin = default!;
+
+    protected IAbpApplicationWithInternalServiceProvider Application { get; private set; } = default!;
+    protected IConfigurationRoot Configuration { get; } = new ConfigurationBuilder().Build();
+
+    public async Task InitializeAsync()
+    {
+        _keepAlive = new SqliteConnection(_connectionString);
+        _keepAlive.Open();
+        Configuration["ConnectionStrings:Default"] = _connectionString;
+        Configuration["Abp:Telemetry:IsEnabled"] = "false";
+        Application = await AbpApplicationFactory.CreateAsync<ProductionHostModule>(options => options.Services.ReplaceConfiguration(Configuration));
+        await Application.InitializeAsync();
+        await ProductionHostModule.CreateSchemaAsync(Application.ServiceProvider);
+        _admin = await ProductionHostModule.SeedAdminAsync(Application.ServiceProvider);
+    }
+
+    public async Task DisposeAsync()
+    {
+        await Application.ShutdownAsync();
+        Application.Dispose();
+        _keepAlive.Dispose();
+    }
+
+    protected Guid AdminId => Guid.Parse(_admin.FindFirst(AbpClaimTypes.UserId)!.Value);
+
+    /// <summary>Runs the action as the admin user in a unit of work of its own, and completes it.</summary>
+    protected async Task<T> WithUnitOfWorkAsync<T>(Func<IServiceProvider, Task<T>> action)
+    {
+        using var signIn = Application.ServiceProvider.GetRequiredService<ICurrentPrincipalAccessor>().Change(_admin);
+        using var uow = Application.ServiceProvider.GetRequiredService<IUnitOfWorkManager>().Begin();
+        var result = await action(uow.ServiceProvider);
+        await uow.CompleteAsync();
+        return result;
+    }
+
+    protected Task WithUnitOfWorkAsync(Func<IServiceProvider, Task> action)
+        => WithUnitOfWorkAsync<bool>(async sp => { await action(sp); return true; });
+
+    /// <summary>Calls one member of a service in a unit of work of its own.</summary>
+    protected Task<T> CallAsync<TService, T>(Func<TService, Task<T>> call) where TService : notnull
+        => WithUnitOfWorkAsync(sp => call(sp.GetRequiredService<TService>()));
+
+    protected Task CallAsync<TService>(Func<TService, Task> call) where TService : notnull
+        => WithUnitOfWorkAsync(sp => call(sp.GetRequiredService<TService>()));
+}
