@@ -19,7 +19,7 @@ public abstract class ProductionTestBase : IAsyncLifetime
     private ClaimsPrincipal _admin = default!;
 
     protected IAbpApplicationWithInternalServiceProvider Application { get; private set; } = default!;
-    protected IConfigurationRoot Configuration { get; } = new ConfigurationBuilder().Build();
+    protected IConfigurationRoot Configuration { get; } = new ConfigurationBuilder().AddInMemoryCollection().Build();
 
     public async Task InitializeAsync()
     {
