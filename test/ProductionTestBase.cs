@@ -42,18 +42,18 @@ public abstract class ProductionTestBase : IAsyncLifetime
 
     protected Guid AdminId => Guid.Parse(_admin.FindFirst(AbpClaimTypes.UserId)!.Value);
 
-    /// <summary>Runs the action as the admin user in a unit of work of its own, and completes it.</summary>
-    protected async Task<T> WithUnitOfWorkAsync<T>(Func<IServiceProvider, Task<T>> action)
+    /// <summary>Runs the action as the admin user (or anonymously) in a unit of work of its own, and completes it.</summary>
+    protected async Task<T> WithUnitOfWorkAsync<T>(Func<IServiceProvider, Task<T>> action, bool anonymous = false)
     {
-        using var signIn = Application.ServiceProvider.GetRequiredService<ICurrentPrincipalAccessor>().Change(_admin);
+        using var signIn = Application.ServiceProvider.GetRequiredService<ICurrentPrincipalAccessor>().Change(anonymous ? new ClaimsPrincipal() : _admin);
         using var uow = Application.ServiceProvider.GetRequiredService<IUnitOfWorkManager>().Begin();
         var result = await action(uow.ServiceProvider);
         await uow.CompleteAsync();
         return result;
     }
 
-    protected Task WithUnitOfWorkAsync(Func<IServiceProvider, Task> action)
-        => WithUnitOfWorkAsync<bool>(async sp => { await action(sp); return true; });
+    protected Task WithUnitOfWorkAsync(Func<IServiceProvider, Task> action, bool anonymous = false)
+        => WithUnitOfWorkAsync<bool>(async sp => { await action(sp); return true; }, anonymous);
 
     /// <summary>Calls one member of a service in a unit of work of its own.</summary>
     protected Task<T> CallAsync<TService, T>(Func<TService, Task<T>> call) where TService : notnull
