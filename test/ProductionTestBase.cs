@@ -27,7 +27,11 @@ public abstract class ProductionTestBase : IAsyncLifetime
         _keepAlive.Open();
         Configuration["ConnectionStrings:Default"] = _connectionString;
         Configuration["Abp:Telemetry:IsEnabled"] = "false";
-        Application = await AbpApplicationFactory.CreateAsync<ProductionHostModule>(options => options.Services.ReplaceConfiguration(Configuration));
+        Application = await AbpApplicationFactory.CreateAsync<ProductionHostModule>(options =>
+        {
+            options.Services.ReplaceConfiguration(Configuration);
+            ConfigureServices(options.Services);
+        });
         await Application.InitializeAsync();
         await ProductionHostModule.CreateSchemaAsync(Application.ServiceProvider);
         _admin = await ProductionHostModule.SeedAdminAsync(Application.ServiceProvider);
@@ -38,6 +42,11 @@ public abstract class ProductionTestBase : IAsyncLifetime
         await Application.ShutdownAsync();
         Application.Dispose();
         _keepAlive.Dispose();
+    }
+
+    /// <summary>Adds test services (e.g. a recording event handler) before the modules configure theirs.</summary>
+    protected virtual void ConfigureServices(IServiceCollection services)
+    {
     }
 
     protected Guid AdminId => Guid.Parse(_admin.FindFirst(AbpClaimTypes.UserId)!.Value);
