@@ -55,8 +55,6 @@ namespace Volo.Abp.Application.Services
         protected IGuidGenerator GuidGenerator => LazyServiceProvider.LazyGetRequiredService<IGuidGenerator>();
         protected IFeatureChecker FeatureChecker => LazyServiceProvider.LazyGetRequiredService<IFeatureChecker>();
         protected ISettingProvider SettingProvider => LazyServiceProvider.LazyGetRequiredService<ISettingProvider>();
-        protected IUnitOfWorkManager UnitOfWorkManager => LazyServiceProvider.LazyGetRequiredService<IUnitOfWorkManager>();
-        protected IUnitOfWork? CurrentUnitOfWork => UnitOfWorkManager.Current;
         protected IAsyncQueryableExecuter AsyncExecuter => LazyServiceProvider.LazyGetRequiredService<IAsyncQueryableExecuter>();
         protected ILogger Logger => LazyServiceProvider.LazyGetService<ILoggerFactory>()?.CreateLogger(GetType().FullName!) ?? NullLogger.Instance;
 
@@ -75,16 +73,7 @@ namespace Volo.Abp.Application.Services
     }
 
     public abstract class ReadOnlyAppService<TEntity, TEntityDto, TKey, TGetListInput>
-        : ReadOnlyAppService<TEntity, TEntityDto, TEntityDto, TKey, TGetListInput>
-        where TEntity : class, IEntity<TKey>
-    {
-        protected ReadOnlyAppService(IRepository<TEntity, TKey> repository) : base(repository)
-        {
-        }
-    }
-
-    public abstract class ReadOnlyAppService<TEntity, TGetOutputDto, TGetListOutputDto, TKey, TGetListInput>
-        : ApplicationService, IReadOnlyAppService<TGetOutputDto, TGetListOutputDto, TKey, TGetListInput>
+        : ApplicationService, IReadOnlyAppService<TEntityDto, TKey, TGetListInput>
         where TEntity : class, IEntity<TKey>
     {
         protected IRepository<TEntity, TKey> Repository { get; }
@@ -97,96 +86,54 @@ namespace Volo.Abp.Application.Services
             Repository = repository;
         }
 
-        public virtual async Task<TGetOutputDto> GetAsync(TKey id)
+        public virtual async Task<TEntityDto> GetAsync(TKey id)
         {
-            await CheckGetPolicyAsync();
+            await CheckPolicyAsync(GetPolicyName);
             return await MapToGetOutputDtoAsync(await GetEntityByIdAsync(id));
         }
 
-        public virtual async Task<PagedResultDto<TGetListOutputDto>> GetListAsync(TGetListInput input)
+        public virtual async Task<PagedResultDto<TEntityDto>> GetListAsync(TGetListInput input)
         {
             await CheckGetListPolicyAsync();
             var query = await CreateFilteredQueryAsync(input);
             var totalCount = await AsyncExecuter.CountAsync(query);
             query = ApplySorting(query, input);
-            query = ApplyPaging(query, input);
+            if (input is IPagedResultRequest paged)
+            {
+                query = query.PageBy(paged);
+            }
             var entities = await AsyncExecuter.ToListAsync(query);
-            return new PagedResultDto<TGetListOutputDto>(totalCount, await MapToGetListOutputDtosAsync(entities));
+            return new PagedResultDto<TEntityDto>(totalCount, await MapToGetListOutputDtosAsync(entities));
         }
 
         protected virtual Task<TEntity> GetEntityByIdAsync(TKey id) => Repository.GetAsync(id);
-
-        protected virtual Task CheckGetPolicyAsync() => CheckPolicyAsync(GetPolicyName);
 
         protected virtual Task CheckGetListPolicyAsync() => CheckPolicyAsync(GetListPolicyName);
 
         protected virtual Task<IQueryable<TEntity>> CreateFilteredQueryAsync(TGetListInput input) => Repository.GetQueryableAsync();
 
+        /// <summary>The requested sorting, else the newest first where entities have a creation time, else by id.</summary>
         protected virtual IQueryable<TEntity> ApplySorting(IQueryable<TEntity> query, TGetListInput input)
         {
             if (input is ISortedResultRequest sorted && !sorted.Sorting.IsNullOrWhiteSpace())
             {
                 return query.OrderBy(sorted.Sorting!);
             }
-            return ApplyDefaultSorting(query);
-        }
-
-        protected virtual IQueryable<TEntity> ApplyDefaultSorting(IQueryable<TEntity> query)
-        {
             return typeof(IHasCreationTime).IsAssignableFrom(typeof(TEntity))
                 ? query.OrderBy(nameof(IHasCreationTime.CreationTime) + " desc")
                 : query.OrderBy(nameof(IEntity<TKey>.Id));
         }
 
-        protected virtual IQueryable<TEntity> ApplyPaging(IQueryable<TEntity> query, TGetListInput input)
-        {
-            return input switch
-            {
-                IPagedResultRequest paged => query.PageBy(paged),
-                ILimitedResultRequest limited => query.Take(limited.MaxResultCount),
-                _ => query
-            };
-        }
+        protected virtual Task<TEntityDto> MapToGetOutputDtoAsync(TEntity entity)
+            => Task.FromResult(ObjectMapper.Map<TEntity, TEntityDto>(entity));
 
-        protected virtual Task<TGetOutputDto> MapToGetOutputDtoAsync(TEntity entity)
-            => Task.FromResult(ObjectMapper.Map<TEntity, TGetOutputDto>(entity));
-
-        protected virtual async Task<List<TGetListOutputDto>> MapToGetListOutputDtosAsync(List<TEntity> entities)
-        {
-            var dtos = new List<TGetListOutputDto>();
-            foreach (var entity in entities)
-            {
-                dtos.Add(await MapToGetListOutputDtoAsync(entity));
-            }
-            return dtos;
-        }
-
-        protected virtual Task<TGetListOutputDto> MapToGetListOutputDtoAsync(TEntity entity)
-            => Task.FromResult(ObjectMapper.Map<TEntity, TGetListOutputDto>(entity));
-    }
-
-    public abstract class CrudAppService<TEntity, TEntityDto, TKey, TGetListInput, TCreateInput>
-        : CrudAppService<TEntity, TEntityDto, TKey, TGetListInput, TCreateInput, TCreateInput>
-        where TEntity : class, IEntity<TKey>
-    {
-        protected CrudAppService(IRepository<TEntity, TKey> repository) : base(repository)
-        {
-        }
+        protected virtual Task<List<TEntityDto>> MapToGetListOutputDtosAsync(List<TEntity> entities)
+            => Task.FromResult(entities.Select(ObjectMapper.Map<TEntity, TEntityDto>).ToList());
     }
 
     public abstract class CrudAppService<TEntity, TEntityDto, TKey, TGetListInput, TCreateInput, TUpdateInput>
-        : CrudAppService<TEntity, TEntityDto, TEntityDto, TKey, TGetListInput, TCreateInput, TUpdateInput>,
+        : ReadOnlyAppService<TEntity, TEntityDto, TKey, TGetListInput>,
           ICrudAppService<TEntityDto, TKey, TGetListInput, TCreateInput, TUpdateInput>
-        where TEntity : class, IEntity<TKey>
-    {
-        protected CrudAppService(IRepository<TEntity, TKey> repository) : base(repository)
-        {
-        }
-    }
-
-    public abstract class CrudAppService<TEntity, TGetOutputDto, TGetListOutputDto, TKey, TGetListInput, TCreateInput, TUpdateInput>
-        : ReadOnlyAppService<TEntity, TGetOutputDto, TGetListOutputDto, TKey, TGetListInput>,
-          ICrudAppService<TGetOutputDto, TGetListOutputDto, TKey, TGetListInput, TCreateInput, TUpdateInput>
         where TEntity : class, IEntity<TKey>
     {
         protected virtual string? CreatePolicyName { get; set; }
@@ -197,7 +144,7 @@ namespace Volo.Abp.Application.Services
         {
         }
 
-        public virtual async Task<TGetOutputDto> CreateAsync(TCreateInput input)
+        public virtual async Task<TEntityDto> CreateAsync(TCreateInput input)
         {
             await CheckCreatePolicyAsync();
             var entity = await MapToEntityAsync(input);
@@ -206,7 +153,7 @@ namespace Volo.Abp.Application.Services
             return await MapToGetOutputDtoAsync(entity);
         }
 
-        public virtual async Task<TGetOutputDto> UpdateAsync(TKey id, TUpdateInput input)
+        public virtual async Task<TEntityDto> UpdateAsync(TKey id, TUpdateInput input)
         {
             await CheckUpdatePolicyAsync();
             var entity = await GetEntityByIdAsync(id);
@@ -217,13 +164,12 @@ namespace Volo.Abp.Application.Services
 
         public virtual async Task DeleteAsync(TKey id)
         {
-            await CheckDeletePolicyAsync();
+            await CheckPolicyAsync(DeletePolicyName);
             await Repository.DeleteAsync(id);
         }
 
         protected virtual Task CheckCreatePolicyAsync() => CheckPolicyAsync(CreatePolicyName);
         protected virtual Task CheckUpdatePolicyAsync() => CheckPolicyAsync(UpdatePolicyName);
-        protected virtual Task CheckDeletePolicyAsync() => CheckPolicyAsync(DeletePolicyName);
 
         protected virtual Task<TEntity> MapToEntityAsync(TCreateInput createInput)
         {

@@ -1,40 +1,12 @@
 // Stands in for the ABP package Volo.Abp.Ddd.Application.Contracts (DTOs and app-service interfaces).
-using Volo.Abp.Data;
 using Volo.Abp.ObjectExtending;
 
 namespace Volo.Abp.Application.Dtos
 {
     [Serializable]
-    public abstract class EntityDto
-    {
-    }
-
-    [Serializable]
-    public abstract class EntityDto<TKey> : EntityDto
+    public abstract class EntityDto<TKey>
     {
         public TKey Id { get; set; } = default!;
-    }
-
-    [Serializable]
-    public abstract class CreationAuditedEntityDto<TKey> : EntityDto<TKey>
-    {
-        public DateTime CreationTime { get; set; }
-        public Guid? CreatorId { get; set; }
-    }
-
-    [Serializable]
-    public abstract class AuditedEntityDto<TKey> : CreationAuditedEntityDto<TKey>
-    {
-        public DateTime? LastModificationTime { get; set; }
-        public Guid? LastModifierId { get; set; }
-    }
-
-    [Serializable]
-    public abstract class FullAuditedEntityDto<TKey> : AuditedEntityDto<TKey>
-    {
-        public bool IsDeleted { get; set; }
-        public Guid? DeleterId { get; set; }
-        public DateTime? DeletionTime { get; set; }
     }
 
     [Serializable]
@@ -43,47 +15,22 @@ namespace Volo.Abp.Application.Dtos
         public TKey Id { get; set; } = default!;
     }
 
-    [Serializable]
-    public abstract class ExtensibleCreationAuditedEntityDto<TKey> : ExtensibleEntityDto<TKey>
+    public interface IPagedResultRequest
     {
-        public DateTime CreationTime { get; set; }
-        public Guid? CreatorId { get; set; }
+        int SkipCount { get; set; }
+        int MaxResultCount { get; set; }
+    }
+
+    public interface ISortedResultRequest
+    {
+        string? Sorting { get; set; }
     }
 
     [Serializable]
-    public abstract class ExtensibleAuditedEntityDto<TKey> : ExtensibleCreationAuditedEntityDto<TKey>
-    {
-        public DateTime? LastModificationTime { get; set; }
-        public Guid? LastModifierId { get; set; }
-    }
-
-    [Serializable]
-    public abstract class ExtensibleFullAuditedEntityDto<TKey> : ExtensibleAuditedEntityDto<TKey>
-    {
-        public bool IsDeleted { get; set; }
-        public Guid? DeleterId { get; set; }
-        public DateTime? DeletionTime { get; set; }
-    }
-
-    public interface ILimitedResultRequest { int MaxResultCount { get; set; } }
-    public interface IPagedResultRequest : ILimitedResultRequest { int SkipCount { get; set; } }
-    public interface ISortedResultRequest { string? Sorting { get; set; } }
-
-    [Serializable]
-    public class LimitedResultRequestDto : ILimitedResultRequest
+    public class PagedAndSortedResultRequestDto : IPagedResultRequest, ISortedResultRequest
     {
         public virtual int MaxResultCount { get; set; } = 10;
-    }
-
-    [Serializable]
-    public class PagedResultRequestDto : LimitedResultRequestDto, IPagedResultRequest
-    {
         public virtual int SkipCount { get; set; }
-    }
-
-    [Serializable]
-    public class PagedAndSortedResultRequestDto : PagedResultRequestDto, ISortedResultRequest
-    {
         public virtual string? Sorting { get; set; }
     }
 
@@ -131,32 +78,17 @@ namespace Volo.Abp.Application.Services
     {
     }
 
-    public interface IReadOnlyAppService<TEntityDto, in TKey, in TGetListInput>
-        : IReadOnlyAppService<TEntityDto, TEntityDto, TKey, TGetListInput>
+    public interface IReadOnlyAppService<TEntityDto, in TKey, in TGetListInput> : IApplicationService
     {
-    }
-
-    public interface IReadOnlyAppService<TGetOutputDto, TGetListOutputDto, in TKey, in TGetListInput> : IApplicationService
-    {
-        Task<TGetOutputDto> GetAsync(TKey id);
-        Task<PagedResultDto<TGetListOutputDto>> GetListAsync(TGetListInput input);
-    }
-
-    public interface ICrudAppService<TEntityDto, in TKey, in TGetListInput, in TCreateInput>
-        : ICrudAppService<TEntityDto, TKey, TGetListInput, TCreateInput, TCreateInput>
-    {
+        Task<TEntityDto> GetAsync(TKey id);
+        Task<PagedResultDto<TEntityDto>> GetListAsync(TGetListInput input);
     }
 
     public interface ICrudAppService<TEntityDto, in TKey, in TGetListInput, in TCreateInput, in TUpdateInput>
-        : ICrudAppService<TEntityDto, TEntityDto, TKey, TGetListInput, TCreateInput, TUpdateInput>
+        : IReadOnlyAppService<TEntityDto, TKey, TGetListInput>
     {
-    }
-
-    public interface ICrudAppService<TGetOutputDto, TGetListOutputDto, in TKey, in TGetListInput, in TCreateInput, in TUpdateInput>
-        : IReadOnlyAppService<TGetOutputDto, TGetListOutputDto, TKey, TGetListInput>
-    {
-        Task<TGetOutputDto> CreateAsync(TCreateInput input);
-        Task<TGetOutputDto> UpdateAsync(TKey id, TUpdateInput input);
+        Task<TEntityDto> CreateAsync(TCreateInput input);
+        Task<TEntityDto> UpdateAsync(TKey id, TUpdateInput input);
         Task DeleteAsync(TKey id);
     }
 }

@@ -10,7 +10,6 @@ namespace Volo.Abp.Caching
     {
         Task<TCacheItem?> GetAsync(TCacheKey key, CancellationToken token = default);
         Task SetAsync(TCacheKey key, TCacheItem value, DistributedCacheEntryOptions? options = null, CancellationToken token = default);
-        Task RemoveAsync(TCacheKey key, CancellationToken token = default);
     }
 
     public class DistributedCache<TCacheItem, TCacheKey>(IDistributedCache cache) : IDistributedCache<TCacheItem, TCacheKey>
@@ -26,8 +25,6 @@ namespace Volo.Abp.Caching
 
         public Task SetAsync(TCacheKey key, TCacheItem value, DistributedCacheEntryOptions? options = null, CancellationToken token = default)
             => cache.SetAsync(Key(key), JsonSerializer.SerializeToUtf8Bytes(value), options ?? new DistributedCacheEntryOptions(), token);
-
-        public Task RemoveAsync(TCacheKey key, CancellationToken token = default) => cache.RemoveAsync(Key(key), token);
     }
 
     public class AbpCachingModule : AbpModule

@@ -7,13 +7,6 @@ namespace Volo.Abp.Data
     /// <summary>Free-form properties of an object, stored as JSON text.</summary>
     public class ExtraPropertyDictionary : Dictionary<string, object?>
     {
-        public ExtraPropertyDictionary()
-        {
-        }
-
-        public ExtraPropertyDictionary(IDictionary<string, object?> dictionary) : base(dictionary)
-        {
-        }
     }
 
     public interface IHasExtraProperties
@@ -81,7 +74,6 @@ namespace Volo.Abp.Data
     public interface IDataFilter
     {
         IDisposable Disable<TFilter>() where TFilter : class;
-        IDisposable Enable<TFilter>() where TFilter : class;
         bool IsEnabled<TFilter>() where TFilter : class;
     }
 
@@ -90,8 +82,6 @@ namespace Volo.Abp.Data
         private static readonly AsyncLocal<Dictionary<Type, bool>?> States = new();
 
         public IDisposable Disable<TFilter>() where TFilter : class => Set(typeof(TFilter), false);
-
-        public IDisposable Enable<TFilter>() where TFilter : class => Set(typeof(TFilter), true);
 
         public bool IsEnabled<TFilter>() where TFilter : class
         {
@@ -138,13 +128,6 @@ namespace Volo.Abp
             where TSource : IHasExtraProperties
         {
             source.ExtraProperties[name] = value;
-            return source;
-        }
-
-        public static TSource RemoveProperty<TSource>(this TSource source, string name)
-            where TSource : IHasExtraProperties
-        {
-            source.ExtraProperties.Remove(name);
             return source;
         }
     }

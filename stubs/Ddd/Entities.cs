@@ -13,11 +13,7 @@ namespace Volo.Abp.Domain.Entities
         TKey Id { get; }
     }
 
-    public abstract class Entity : IEntity
-    {
-    }
-
-    public abstract class Entity<TKey> : Entity, IEntity<TKey>
+    public abstract class Entity<TKey> : IEntity<TKey>
     {
         public virtual TKey Id { get; protected set; } = default!;
 
@@ -31,16 +27,9 @@ namespace Volo.Abp.Domain.Entities
         }
     }
 
-    public interface IHasConcurrencyStamp
-    {
-        string ConcurrencyStamp { get; set; }
-    }
-
-    public abstract class AggregateRoot<TKey> : Entity<TKey>, IHasExtraProperties, IHasConcurrencyStamp
+    public abstract class AggregateRoot<TKey> : Entity<TKey>, IHasExtraProperties
     {
         public virtual ExtraPropertyDictionary ExtraProperties { get; set; } = new();
-
-        public virtual string ConcurrencyStamp { get; set; } = Guid.NewGuid().ToString("N");
 
         protected AggregateRoot()
         {
@@ -63,17 +52,9 @@ namespace Volo.Abp.Domain.Entities
         }
     }
 
-    public class EntityNotFoundException : AbpException
+    public class EntityNotFoundException(Type entityType, object? id)
+        : AbpException($"There is no such an entity. Entity type: {entityType.FullName}, id: {id}")
     {
-        public Type? EntityType { get; }
-        public object? Id { get; }
-
-        public EntityNotFoundException(Type entityType, object? id)
-            : base($"There is no such an entity. Entity type: {entityType.FullName}, id: {id}")
-        {
-            EntityType = entityType;
-            Id = id;
-        }
     }
 }
 
@@ -81,10 +62,8 @@ namespace Volo.Abp.Auditing
 {
     public interface IHasCreationTime { DateTime CreationTime { get; } }
     public interface IMayHaveCreator { Guid? CreatorId { get; } }
-    public interface IHasModificationTime { DateTime? LastModificationTime { get; set; } }
-    public interface IModificationAuditedObject : IHasModificationTime { Guid? LastModifierId { get; set; } }
-    public interface IHasDeletionTime : ISoftDelete { DateTime? DeletionTime { get; set; } }
-    public interface IDeletionAuditedObject : IHasDeletionTime { Guid? DeleterId { get; set; } }
+    public interface IModificationAuditedObject { DateTime? LastModificationTime { get; set; } Guid? LastModifierId { get; set; } }
+    public interface IDeletionAuditedObject : ISoftDelete { DateTime? DeletionTime { get; set; } Guid? DeleterId { get; set; } }
 }
 
 namespace Volo.Abp.Domain.Entities.Auditing
@@ -97,41 +76,13 @@ namespace Volo.Abp.Domain.Entities.Auditing
         protected CreationAuditedEntity(TKey id) : base(id) { }
     }
 
-    public abstract class AuditedEntity<TKey> : CreationAuditedEntity<TKey>, IModificationAuditedObject
-    {
-        public virtual DateTime? LastModificationTime { get; set; }
-        public virtual Guid? LastModifierId { get; set; }
-        protected AuditedEntity() { }
-        protected AuditedEntity(TKey id) : base(id) { }
-    }
-
-    public abstract class FullAuditedEntity<TKey> : AuditedEntity<TKey>, IDeletionAuditedObject
-    {
-        public virtual bool IsDeleted { get; set; }
-        public virtual Guid? DeleterId { get; set; }
-        public virtual DateTime? DeletionTime { get; set; }
-        protected FullAuditedEntity() { }
-        protected FullAuditedEntity(TKey id) : base(id) { }
-    }
-
-    public abstract class CreationAuditedAggregateRoot<TKey> : AggregateRoot<TKey>, IHasCreationTime, IMayHaveCreator
+    public abstract class FullAuditedAggregateRoot<TKey> : AggregateRoot<TKey>,
+        IHasCreationTime, IMayHaveCreator, IModificationAuditedObject, IDeletionAuditedObject
     {
         public virtual DateTime CreationTime { get; set; }
         public virtual Guid? CreatorId { get; set; }
-        protected CreationAuditedAggregateRoot() { }
-        protected CreationAuditedAggregateRoot(TKey id) : base(id) { }
-    }
-
-    public abstract class AuditedAggregateRoot<TKey> : CreationAuditedAggregateRoot<TKey>, IModificationAuditedObject
-    {
         public virtual DateTime? LastModificationTime { get; set; }
         public virtual Guid? LastModifierId { get; set; }
-        protected AuditedAggregateRoot() { }
-        protected AuditedAggregateRoot(TKey id) : base(id) { }
-    }
-
-    public abstract class FullAuditedAggregateRoot<TKey> : AuditedAggregateRoot<TKey>, IDeletionAuditedObject
-    {
         public virtual bool IsDeleted { get; set; }
         public virtual Guid? DeleterId { get; set; }
         public virtual DateTime? DeletionTime { get; set; }
@@ -175,13 +126,11 @@ namespace Volo.Abp.MultiTenancy
     public interface ICurrentTenant
     {
         Guid? Id { get; }
-        string? Name { get; }
     }
 
     /// <summary>No tenants here: the host side is always current.</summary>
     public class CurrentTenant : ICurrentTenant, Volo.Abp.DependencyInjection.ISingletonDependency
     {
         public Guid? Id => null;
-        public string? Name => null;
     }
 }

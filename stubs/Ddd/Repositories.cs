@@ -5,24 +5,19 @@ using Volo.Abp.Linq;
 
 namespace Volo.Abp.Domain.Repositories
 {
-    public interface IRepository
-    {
-    }
-
-    public interface IRepository<TEntity> : IRepository
-        where TEntity : class, IEntity
+    public interface IRepository<TEntity, TKey>
+        where TEntity : class, IEntity<TKey>
     {
         IAsyncQueryableExecuter AsyncExecuter { get; }
 
         Task<IQueryable<TEntity>> GetQueryableAsync();
         Task<IQueryable<TEntity>> WithDetailsAsync();
-        Task<IQueryable<TEntity>> WithDetailsAsync(params Expression<Func<TEntity, object>>[] propertySelectors);
 
         Task<List<TEntity>> GetListAsync(bool includeDetails = false, CancellationToken cancellationToken = default);
         Task<List<TEntity>> GetListAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = false, CancellationToken cancellationToken = default);
-        Task<long> GetCountAsync(CancellationToken cancellationToken = default);
+        Task<TEntity> GetAsync(TKey id, bool includeDetails = true, CancellationToken cancellationToken = default);
+        Task<TEntity?> FindAsync(TKey id, bool includeDetails = true, CancellationToken cancellationToken = default);
         Task<TEntity?> FindAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = true, CancellationToken cancellationToken = default);
-        Task<TEntity> GetAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = true, CancellationToken cancellationToken = default);
         Task<TEntity?> FirstOrDefaultAsync(Expression<Func<TEntity, bool>> predicate, CancellationToken cancellationToken = default);
 
         Task<TEntity> InsertAsync(TEntity entity, bool autoSave = false, CancellationToken cancellationToken = default);
@@ -30,22 +25,8 @@ namespace Volo.Abp.Domain.Repositories
         Task<TEntity> UpdateAsync(TEntity entity, bool autoSave = false, CancellationToken cancellationToken = default);
         Task UpdateManyAsync(IEnumerable<TEntity> entities, bool autoSave = false, CancellationToken cancellationToken = default);
         Task DeleteAsync(TEntity entity, bool autoSave = false, CancellationToken cancellationToken = default);
-        Task DeleteAsync(Expression<Func<TEntity, bool>> predicate, bool autoSave = false, CancellationToken cancellationToken = default);
-        Task DeleteManyAsync(IEnumerable<TEntity> entities, bool autoSave = false, CancellationToken cancellationToken = default);
-    }
-
-    public interface IRepository<TEntity, TKey> : IRepository<TEntity>
-        where TEntity : class, IEntity<TKey>
-    {
-        Task<TEntity> GetAsync(TKey id, bool includeDetails = true, CancellationToken cancellationToken = default);
-        Task<TEntity?> FindAsync(TKey id, bool includeDetails = true, CancellationToken cancellationToken = default);
         Task DeleteAsync(TKey id, bool autoSave = false, CancellationToken cancellationToken = default);
-        Task DeleteManyAsync(IEnumerable<TKey> ids, bool autoSave = false, CancellationToken cancellationToken = default);
-    }
-
-    public interface IReadOnlyRepository<TEntity, TKey> : IRepository<TEntity, TKey>
-        where TEntity : class, IEntity<TKey>
-    {
+        Task DeleteManyAsync(IEnumerable<TEntity> entities, bool autoSave = false, CancellationToken cancellationToken = default);
     }
 }
 
@@ -55,17 +36,10 @@ namespace Volo.Abp.Linq
     public interface IAsyncQueryableExecuter
     {
         Task<int> CountAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default);
-        Task<long> LongCountAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default);
         Task<bool> AnyAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default);
         Task<List<T>> ToListAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default);
         Task<T?> FirstOrDefaultAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default);
         Task<int> SumAsync(IQueryable<int> queryable, CancellationToken cancellationToken = default);
-        Task<double> SumAsync(IQueryable<double> queryable, CancellationToken cancellationToken = default);
-        Task<float> SumAsync(IQueryable<float> queryable, CancellationToken cancellationToken = default);
-        Task<decimal> SumAsync(IQueryable<decimal> queryable, CancellationToken cancellationToken = default);
-        Task<double> AverageAsync(IQueryable<int> queryable, CancellationToken cancellationToken = default);
-        Task<double> AverageAsync(IQueryable<double> queryable, CancellationToken cancellationToken = default);
         Task<float> AverageAsync(IQueryable<float> queryable, CancellationToken cancellationToken = default);
-        Task<decimal> AverageAsync(IQueryable<decimal> queryable, CancellationToken cancellationToken = default);
     }
 }

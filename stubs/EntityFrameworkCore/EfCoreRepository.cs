@@ -38,18 +38,11 @@ namespace Volo.Abp.EntityFrameworkCore
         public static EfCoreAsyncQueryableExecuter Instance { get; } = new();
 
         public Task<int> CountAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default) => queryable.CountAsync(cancellationToken);
-        public Task<long> LongCountAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default) => queryable.LongCountAsync(cancellationToken);
         public Task<bool> AnyAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default) => queryable.AnyAsync(cancellationToken);
         public Task<List<T>> ToListAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default) => queryable.ToListAsync(cancellationToken);
         public Task<T?> FirstOrDefaultAsync<T>(IQueryable<T> queryable, CancellationToken cancellationToken = default) => queryable.FirstOrDefaultAsync(cancellationToken);
         public Task<int> SumAsync(IQueryable<int> queryable, CancellationToken cancellationToken = default) => queryable.SumAsync(cancellationToken);
-        public Task<double> SumAsync(IQueryable<double> queryable, CancellationToken cancellationToken = default) => queryable.SumAsync(cancellationToken);
-        public Task<float> SumAsync(IQueryable<float> queryable, CancellationToken cancellationToken = default) => queryable.SumAsync(cancellationToken);
-        public Task<decimal> SumAsync(IQueryable<decimal> queryable, CancellationToken cancellationToken = default) => queryable.SumAsync(cancellationToken);
-        public Task<double> AverageAsync(IQueryable<int> queryable, CancellationToken cancellationToken = default) => queryable.AverageAsync(cancellationToken);
-        public Task<double> AverageAsync(IQueryable<double> queryable, CancellationToken cancellationToken = default) => queryable.AverageAsync(cancellationToken);
         public Task<float> AverageAsync(IQueryable<float> queryable, CancellationToken cancellationToken = default) => queryable.AverageAsync(cancellationToken);
-        public Task<decimal> AverageAsync(IQueryable<decimal> queryable, CancellationToken cancellationToken = default) => queryable.AverageAsync(cancellationToken);
     }
 
     public class EfCoreRepository<TDbContext, TEntity, TKey> : IRepository<TEntity, TKey>
@@ -83,16 +76,6 @@ namespace Volo.Abp.EntityFrameworkCore
             return query;
         }
 
-        public virtual async Task<IQueryable<TEntity>> WithDetailsAsync(params Expression<Func<TEntity, object>>[] propertySelectors)
-        {
-            var query = await GetQueryableAsync();
-            foreach (var selector in propertySelectors)
-            {
-                query = query.Include(selector);
-            }
-            return query;
-        }
-
         private Task<IQueryable<TEntity>> QueryAsync(bool includeDetails) => includeDetails ? WithDetailsAsync() : GetQueryableAsync();
 
         public virtual async Task<List<TEntity>> GetListAsync(bool includeDetails = false, CancellationToken cancellationToken = default)
@@ -101,14 +84,8 @@ namespace Volo.Abp.EntityFrameworkCore
         public virtual async Task<List<TEntity>> GetListAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = false, CancellationToken cancellationToken = default)
             => await (await QueryAsync(includeDetails)).Where(predicate).ToListAsync(cancellationToken);
 
-        public virtual async Task<long> GetCountAsync(CancellationToken cancellationToken = default)
-            => await (await GetQueryableAsync()).LongCountAsync(cancellationToken);
-
         public virtual async Task<TEntity?> FindAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = true, CancellationToken cancellationToken = default)
             => await (await QueryAsync(includeDetails)).Where(predicate).SingleOrDefaultAsync(cancellationToken);
-
-        public virtual async Task<TEntity> GetAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = true, CancellationToken cancellationToken = default)
-            => await FindAsync(predicate, includeDetails, cancellationToken) ?? throw new EntityNotFoundException(typeof(TEntity), null);
 
         public virtual async Task<TEntity?> FirstOrDefaultAsync(Expression<Func<TEntity, bool>> predicate, CancellationToken cancellationToken = default)
             => await (await GetQueryableAsync()).FirstOrDefaultAsync(predicate, cancellationToken);
@@ -165,9 +142,6 @@ namespace Volo.Abp.EntityFrameworkCore
             await SaveIfAsync(dbContext, autoSave, cancellationToken);
         }
 
-        public virtual async Task DeleteAsync(Expression<Func<TEntity, bool>> predicate, bool autoSave = false, CancellationToken cancellationToken = default)
-            => await DeleteManyAsync(await (await GetQueryableAsync()).Where(predicate).ToListAsync(cancellationToken), autoSave, cancellationToken);
-
         public virtual async Task DeleteAsync(TKey id, bool autoSave = false, CancellationToken cancellationToken = default)
         {
             var entity = await FindAsync(id, false, cancellationToken);
@@ -185,9 +159,6 @@ namespace Volo.Abp.EntityFrameworkCore
             }
             await SaveIfAsync(await GetDbContextAsync(), autoSave, cancellationToken);
         }
-
-        public virtual async Task DeleteManyAsync(IEnumerable<TKey> ids, bool autoSave = false, CancellationToken cancellationToken = default)
-            => await DeleteManyAsync(await (await GetQueryableAsync()).Where(e => ids.Contains(e.Id)).ToListAsync(cancellationToken), autoSave, cancellationToken);
 
         private static async Task SaveIfAsync(DbContext dbContext, bool autoSave, CancellationToken cancellationToken)
         {
@@ -242,7 +213,6 @@ namespace Volo.Abp.EntityFrameworkCore
                     }
                     var implementation = typeof(EfCoreRepository<,,>).MakeGenericType(typeof(TDbContext), entityType, keyType);
                     services.TryAddTransient(typeof(IRepository<,>).MakeGenericType(entityType, keyType), implementation);
-                    services.TryAddTransient(typeof(IRepository<>).MakeGenericType(entityType), implementation);
                 }
             }
             return services;

@@ -7,12 +7,6 @@ using Volo.Abp.Modularity;
 
 namespace Volo.Abp.EventBus
 {
-    [AttributeUsage(AttributeTargets.Class)]
-    public class EventNameAttribute(string name) : Attribute
-    {
-        public string Name { get; } = name;
-    }
-
     public interface IEventHandler
     {
     }

@@ -10,7 +10,7 @@ namespace Volo.Abp.Settings
     public class SettingDefinition(string name, string? defaultValue = null)
     {
         public string Name { get; } = name;
-        public string? DefaultValue { get; set; } = defaultValue;
+        public string? DefaultValue { get; } = defaultValue;
     }
 
     public interface ISettingDefinitionContext

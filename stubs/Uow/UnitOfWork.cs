@@ -16,16 +16,14 @@ namespace Volo.Abp.Uow
 
     public interface IUnitOfWork : IDisposable
     {
-        Guid Id { get; }
         IServiceProvider ServiceProvider { get; }
-        Task SaveChangesAsync(CancellationToken cancellationToken = default);
         Task CompleteAsync(CancellationToken cancellationToken = default);
     }
 
     public interface IUnitOfWorkManager
     {
         IUnitOfWork? Current { get; }
-        IUnitOfWork Begin(bool requiresNew = false);
+        IUnitOfWork Begin();
     }
 
     public class UnitOfWorkManager : IUnitOfWorkManager, ISingletonDependency
@@ -40,27 +38,14 @@ namespace Volo.Abp.Uow
 
         public IUnitOfWork? Current => Ambient.Value;
 
-        public IUnitOfWork Begin(bool requiresNew = false)
+        /// <summary>Begins a unit of work of its own; the one around it, if any, is current again after it.</summary>
+        public IUnitOfWork Begin()
         {
             var outer = Ambient.Value;
-            if (outer != null && !requiresNew)
-            {
-                return new ChildUnitOfWork(outer);
-            }
             var uow = new UnitOfWork(_scopeFactory.CreateScope(), outer, u => Ambient.Value = u);
             Ambient.Value = uow;
             return uow;
         }
-    }
-
-    /// <summary>Joins the surrounding unit of work: completing it only saves, the outer one commits.</summary>
-    internal class ChildUnitOfWork(UnitOfWork parent) : IUnitOfWork
-    {
-        public Guid Id => parent.Id;
-        public IServiceProvider ServiceProvider => parent.ServiceProvider;
-        public Task SaveChangesAsync(CancellationToken cancellationToken = default) => parent.SaveChangesAsync(cancellationToken);
-        public Task CompleteAsync(CancellationToken cancellationToken = default) => parent.SaveChangesAsync(cancellationToken);
-        public void Dispose() { }
     }
 
     public class UnitOfWork : IUnitOfWork
@@ -73,7 +58,6 @@ namespace Volo.Abp.Uow
         private bool _completed;
         private bool _disposed;
 
-        public Guid Id { get; } = Guid.NewGuid();
         public IServiceProvider ServiceProvider => _scope.ServiceProvider;
 
         internal UnitOfWork(IServiceScope scope, UnitOfWork? outer, Action<UnitOfWork?> setCurrent)
@@ -98,7 +82,7 @@ namespace Volo.Abp.Uow
             return (TDbContext)entry.Context;
         }
 
-        public async Task SaveChangesAsync(CancellationToken cancellationToken = default)
+        private async Task SaveChangesAsync(CancellationToken cancellationToken)
         {
             foreach (var (context, _) in _contexts.Values.ToList())
             {

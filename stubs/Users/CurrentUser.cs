@@ -40,7 +40,6 @@ namespace Volo.Abp.Users
     {
         bool IsAuthenticated { get; }
         Guid? Id { get; }
-        string? UserName { get; }
         string? Name { get; }
     }
 
@@ -49,8 +48,6 @@ namespace Volo.Abp.Users
         public bool IsAuthenticated => Id.HasValue;
 
         public Guid? Id => Guid.TryParse(Find(AbpClaimTypes.UserId), out var id) ? id : null;
-
-        public string? UserName => Find(AbpClaimTypes.UserName);
 
         public string? Name => Find(AbpClaimTypes.Name);
 
