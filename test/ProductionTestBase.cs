@@ -2,6 +2,8 @@ using System.Security.Claims;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Volo.Abp.Domain.Entities;
+using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Security.Claims;
 using Volo.Abp.Uow;
 using Zalvotia.Ics.Production.Host;
@@ -63,6 +65,10 @@ public abstract class ProductionTestBase : IAsyncLifetime
 
     protected Task WithUnitOfWorkAsync(Func<IServiceProvider, Task> action, bool anonymous = false)
         => WithUnitOfWorkAsync<bool>(async sp => { await action(sp); return true; }, anonymous);
+
+    /// <summary>Inserts a row through its repository in a unit of work of its own.</summary>
+    protected Task<T> SeedAsync<T>(T entity) where T : class, IEntity<Guid>
+        => WithUnitOfWorkAsync(sp => sp.GetRequiredService<IRepository<T, Guid>>().InsertAsync(entity));
 
     /// <summary>Calls one member of a service in a unit of work of its own.</summary>
     protected Task<T> CallAsync<TService, T>(Func<TService, Task<T>> call) where TService : notnull

@@ -18,9 +18,6 @@ public abstract class ComponentTestBase : ProductionTestBase
 
     protected override void ConfigureServices(IServiceCollection services) => services.AddSingleton(Published).AddTransient<RecordingEventHandler>();
 
-    protected Task<T> SeedAsync<T>(T entity) where T : class, IEntity<Guid> =>
-        WithUnitOfWorkAsync(sp => sp.GetRequiredService<IRepository<T, Guid>>().InsertAsync(entity));
-
     protected Task<ProductionComponent> SeedComponentAsync(string no, Action<ProductionComponent>? set = null)
     {
         var c = new ProductionComponent(Guid.NewGuid()) { ProjectId = ProjectId, No = no, BeamOrder = no.Split('#')[0], StraddleType = "S1", Type = "" };

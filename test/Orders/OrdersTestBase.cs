@@ -12,22 +12,19 @@ public abstract class OrdersTestBase : ProductionTestBase
 {
     protected record Part(Guid ProjectId, Guid UnitId, Guid PartId);
 
-    protected Task<T> InsertAsync<T>(T entity) where T : class, IEntity<Guid>
-        => WithUnitOfWorkAsync(sp => sp.GetRequiredService<IRepository<T, Guid>>().InsertAsync(entity));
-
     protected Task UpdateAsync<T>(Guid id, Action<T> change) where T : class, IEntity<Guid>
         => WithUnitOfWorkAsync(async sp => change(await sp.GetRequiredService<IRepository<T, Guid>>().GetAsync(id)));
 
     protected async Task<Part> SeedPartAsync(string name)
     {
-        var project = await InsertAsync(new ProjectInfo { Name = name });
-        var unit = await InsertAsync(new UnitProject { Name = name + "-U" });
-        var part = await InsertAsync(new PartProject { Name = name + "-P", ProjectId = project.Id, UnitProjectId = unit.Id });
+        var project = await SeedAsync(new ProjectInfo { Name = name });
+        var unit = await SeedAsync(new UnitProject { Name = name + "-U" });
+        var part = await SeedAsync(new PartProject { Name = name + "-P", ProjectId = project.Id, UnitProjectId = unit.Id });
         return new Part(project.Id, unit.Id, part.Id);
     }
 
     protected Task<ProductionOrder> SeedOrderAsync(Part p, string code)
-        => InsertAsync(new ProductionOrder { ProjectId = p.ProjectId, UnitProjectId = p.UnitId, PartProjectId = p.PartId, Code = code });
+        => SeedAsync(new ProductionOrder { ProjectId = p.ProjectId, UnitProjectId = p.UnitId, PartProjectId = p.PartId, Code = code });
 
     protected static ProductionComponentTypeInfo NewType(Part p, string beamOrder, string straddleType = "S", string remark = "")
         => new() { ProjectId = p.ProjectId, UnitProjectId = p.UnitId, PartProjectId = p.PartId, BeamOrder = beamOrder, StraddleType = straddleType, Remark = remark };

@@ -44,7 +44,7 @@ public class ProductionComponentTypeInfoAppServiceTests : OrdersTestBase
     {
         var p = await SeedPartAsync("P1");
         var type = await CreateAsync(p, "B1");
-        await InsertAsync(new ProductionOrderDetail { OrderId = (await SeedOrderAsync(p, "O1")).Id, TypeInfoId = type.Id, BeamOrder = "B1", Count = 2 });
+        await SeedAsync(new ProductionOrderDetail { OrderId = (await SeedOrderAsync(p, "O1")).Id, TypeInfoId = type.Id, BeamOrder = "B1", Count = 2 });
         await UpdateAsync<ProductionComponentTypeInfo>(type.Id, t => t.SetProperty("Len", 7));
         await UpdateAsync(type.Id, "S2", "R2");
         var components = await RowsAsync<ProductionComponent>();

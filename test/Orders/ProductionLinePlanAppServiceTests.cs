@@ -18,12 +18,12 @@ public class ProductionLinePlanAppServiceTests : OrdersTestBase
     /// <summary>A demolding pedestal "T1" of production type "YL", and components B1#1..n.</summary>
     private async Task<(Guid Pedestal, Guid[] Components)> SeedAsync(int count)
     {
-        var type = await InsertAsync(new PrefabricationYardProductionType { Code = "YL", Name = "Y" });
-        var pedestal = await InsertAsync(new PrefabricationYardPedestal { Name = "T1", PedestalType = PrefabricationYardPedestalType.DemoldingPedestal, ProductionTypeId = type.Id });
+        var type = await SeedAsync(new PrefabricationYardProductionType { Code = "YL", Name = "Y" });
+        var pedestal = await SeedAsync(new PrefabricationYardPedestal { Name = "T1", PedestalType = PrefabricationYardPedestalType.DemoldingPedestal, ProductionTypeId = type.Id });
         var ids = new Guid[count];
         for (var i = 0; i < count; i++)
         {
-            ids[i] = (await InsertAsync(new ProductionComponent { ProjectId = Guid.NewGuid(), No = $"B1#{i + 1}", NoOrder = $"B1#000{i + 1}", BeamOrder = "B1" })).Id;
+            ids[i] = (await SeedAsync(new ProductionComponent { ProjectId = Guid.NewGuid(), No = $"B1#{i + 1}", NoOrder = $"B1#000{i + 1}", BeamOrder = "B1" })).Id;
         }
         return (pedestal.Id, ids);
     }
@@ -78,8 +78,8 @@ public class ProductionLinePlanAppServiceTests : OrdersTestBase
     {
         var (pedestalId, c) = await SeedAsync(2);
         var plan = await PlanAsync(pedestalId, c[0], c[1]);
-        await InsertAsync(new ProductionPouringOrderRecord { ComponentId = c[0], Code = "JZL", PouringTime = DateTime.Today, CurrentStep = ProductionPouringOrderStep.TaskOrder });
-        await InsertAsync(new ProductionInspectionBinding { ComponentId = c[1], RecordTime = DateTime.Today, State = ProductionInspectionState.Qualified });
+        await SeedAsync(new ProductionPouringOrderRecord { ComponentId = c[0], Code = "JZL", PouringTime = DateTime.Today, CurrentStep = ProductionPouringOrderStep.TaskOrder });
+        await SeedAsync(new ProductionInspectionBinding { ComponentId = c[1], RecordTime = DateTime.Today, State = ProductionInspectionState.Qualified });
 
         await CallAsync<IProductionLinePlanAppService>(s => s.DeleteAsync(plan.Id));
 

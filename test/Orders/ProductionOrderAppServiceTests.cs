@@ -42,10 +42,10 @@ public class ProductionOrderAppServiceTests : OrdersTestBase
         var p = await SeedPartAsync("P1");
         var a = await SeedOrderAsync(p, "A");
         var b = await SeedOrderAsync(p, "B");
-        var type = await InsertAsync(NewType(p, "B1"));
+        var type = await SeedAsync(NewType(p, "B1"));
         foreach (var order in new[] { a, a, b })
         {
-            await InsertAsync(new ProductionOrderDetail { OrderId = order.Id, TypeInfoId = type.Id, BeamOrder = "B1", Count = 1 });
+            await SeedAsync(new ProductionOrderDetail { OrderId = order.Id, TypeInfoId = type.Id, BeamOrder = "B1", Count = 1 });
         }
 
         await CallAsync<IProductionOrderAppService>(s => s.DeleteAsync(a.Id));

@@ -14,7 +14,7 @@ public class ProductionOrderDetailAppServiceTests : OrdersTestBase
         var (o1, o2) = (await SeedOrderAsync(p, "O1"), await SeedOrderAsync(p, "O2"));
         var type = NewType(p, "B1", "S", "R");
         type.SetProperty("Len", 12.5);
-        await InsertAsync(type);
+        await SeedAsync(type);
         Task<ProductionOrderDetailDto> Create(ProductionOrder o, int count) => CallAsync<IProductionOrderDetailAppService, ProductionOrderDetailDto>(s => s.CreateAsync(
             new CreateProductionOrderDetailDto { OrderId = o.Id, TypeInfoId = type.Id, BeamOrder = "B1", Count = count }));
         Task Update(Guid id, int count) => CallAsync<IProductionOrderDetailAppService>(s => s.UpdateAsync(id,

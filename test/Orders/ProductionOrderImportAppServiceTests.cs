@@ -38,8 +38,8 @@ public class ProductionOrderImportAppServiceTests : OrdersTestBase
         var order = await SeedOrderAsync(p, "O1");
         var oldType = NewType(p, "B2", "S0");
         oldType.SetProperty("Keep", "k").SetProperty("Tong", "old");
-        await InsertAsync(oldType);
-        await InsertAsync(new ProductionOrderDetail { OrderId = order.Id, TypeInfoId = oldType.Id, BeamOrder = "B2", Count = 1 });
+        await SeedAsync(oldType);
+        await SeedAsync(new ProductionOrderDetail { OrderId = order.Id, TypeInfoId = oldType.Id, BeamOrder = "B2", Count = 1 });
 
         var xlsx = Workbook(new XSSFWorkbook(),
             ["S1", "B1", "10x20", 2.0, 1.5, "Q", "T1", "F1", 1.0, 2.0, 3.0],

@@ -14,7 +14,7 @@ public class ProductionProcessesSettingAppServiceTests : OrdersTestBase
     [Fact]
     public async Task An_empty_list_seeds_one_setting_a_step_and_lists_carry_the_group_name()
     {
-        var group = await InsertAsync(new MessageCenterGroup { Name = "Yard crew" });
+        var group = await SeedAsync(new MessageCenterGroup { Name = "Yard crew" });
 
         var seeded = await ListAsync();
         Assert.Equal("InRebar,InRebarCompleted,Loaded,Unloaded,Vibrating,VibratorMove,VibratorStop,Scalping,Demolding,Stored,Unstored",
