@@ -557,7 +557,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             if (component.IsWeeklyPlan)
             {
-                throw new UserFriendlyException(L["ComponentIsNotMonthlyPlan", component.No], logLevel: LogLevel.Warning);
+                throw new UserFriendlyException(L["ComponentIsWeeklyPlan", component.No], logLevel: LogLevel.Warning);
             }
             if (component.IsPlan)
             {

@@ -109,7 +109,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
         if (dto.QualityUserId != null)
         {
-            var user = await _identityUserRepository.GetAsync(dto.QualityUserId.Value);
+            var user = await _identityUserRepository.FindAsync(dto.QualityUserId.Value);
             if (user != null)
             {
                 dto.QualityUserName = user.Name;
@@ -118,7 +118,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
         if (dto.SecurityUserId != null)
         {
-            var user = await _identityUserRepository.GetAsync(dto.SecurityUserId.Value);
+            var user = await _identityUserRepository.FindAsync(dto.SecurityUserId.Value);
             if (user != null)
             {
                 dto.SecurityUserName = user.Name;

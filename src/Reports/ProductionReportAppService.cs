@@ -432,6 +432,7 @@ namespace Zalvotia.Ics.Production.Reports
             {
                 ProjectId = g.Key.ProjectId,
                 UnitProjectId = g.Key.UnitProjectId,
+                PartProjectId = g.Key.PartProjectId,
                 StraddleType = g.Key.StraddleType,
                 BeamOrder = g.Key.BeamOrder,
                 CubicMeter = g.Max(c => c.GetProperty("FangLiang", 0f)),
@@ -446,10 +447,7 @@ namespace Zalvotia.Ics.Production.Reports
                 item.ProjectName = projects.FirstOrDefault(x => x.Id == item.ProjectId)?.Name ?? "";
                 item.UnitProjectName = unitProject.FirstOrDefault(x => x.Id == item.UnitProjectId)?.Name ?? "";
                 item.CompletedList = new();
-                // This filter omits PartProjectId and StraddleType, although both are grouping
-                // keys. Groups that share project, unit and beam order therefore get the same
-                // daily counts.
-                var temps = components.Where(c => c.ProjectId == item.ProjectId && c.UnitProjectId == item.UnitProjectId && c.BeamOrder == item.BeamOrder);
+                var temps = components.Where(c => c.ProjectId == item.ProjectId && c.UnitProjectId == item.UnitProjectId && c.PartProjectId == item.PartProjectId && c.StraddleType == item.StraddleType && c.BeamOrder == item.BeamOrder);
                 var tempDay = input.StartDate;
                 // There is one entry per calendar day from StartDate. If StartDate carries a time
                 // of day, each bucket runs from that time to the same time on the next day.
@@ -488,9 +486,7 @@ namespace Zalvotia.Ics.Production.Reports
             foreach (var item in result)
             {
                 item.CompletedList = new();
-                // Monthly buckets match on BeamOrder alone, so groups with the same BeamOrder but
-                // different StraddleType share the same counts.
-                var temps = components.Where(c => c.BeamOrder == item.BeamOrder);
+                var temps = components.Where(c => c.StraddleType == item.StraddleType && c.BeamOrder == item.BeamOrder);
                 var tempTime = input.StartDate;
                 // There is one entry per month starting at StartDate. A range that does not end on
                 // a month boundary still gets a full final month, which can count pours after

@@ -25,7 +25,7 @@ public class ProductionReportAppServiceTests : ProductionTestBase
         foreach (var c in components)
         {
             c.ProjectId = c.ProjectId == Guid.Empty ? _p1 : _p2;
-            if (c.ProjectId == _p1) { c.UnitProjectId = _u1; c.PartProjectId = _pt1; }
+            if (c.ProjectId == _p1) { c.UnitProjectId = _u1; c.PartProjectId ??= _pt1; }
             await sp.GetRequiredService<IProductionComponentRepository>().InsertAsync(c, true);
         }
     });
@@ -123,7 +123,10 @@ public class ProductionReportAppServiceTests : ProductionTestBase
         var k3 = C(); k3.PlanTime = s0.AddDays(-20); k3.PouringEndTime = s0.AddDays(-2);
         var k4 = C(); k4.PouringEndTime = s0.AddMonths(1).AddDays(2);
         var k5 = C(beta: true, beam: "B2", fangLiang: 3); k5.PlanTime = s0.AddDays(2);
-        await SeedAsync(k1, k2, k3, k4, k5);
+        // B1 also in straddle type S2 and in a second part project: rows of their own.
+        var k6 = C(); k6.StraddleType = "S2"; k6.PouringEndTime = s0.AddDays(5);
+        var k7 = C(); k7.PartProjectId = Guid.NewGuid(); k7.PouringEndTime = s0.AddDays(6);
+        await SeedAsync(k1, k2, k3, k4, k5, k6, k7);
         var period = new ProductionReportMonthlyRequestDto { StartDate = s0, EndDate = s0.AddDays(10) };
 
         var monthly = await ReportAsync(s => s.GetMonthlyListAsync(period));
@@ -134,19 +137,27 @@ public class ProductionReportAppServiceTests : ProductionTestBase
         Assert.Equal(("B2", 1, 1, 0), (b2.BeamOrder, b2.Count, b2.PlanRecordCount, b2.PouringCount));
 
         var progress = Assert.Single(await ReportAsync(s => s.GetProgressListAsync(period)));
-        Assert.Equal(("Alpha", "U1", "B1", 4, 1, 3, 2, 12.5f, 25f),
+        Assert.Equal(("Alpha", "U1", "B1", 6, 1, 5, 4, 12.5f, 50f),
             (progress.ProjectName, progress.UnitProjectName, progress.BeamOrder, progress.TotelCount, progress.LastCount, progress.NowCount,
              progress.NowCompleteCount, progress.CubicMeter, progress.TotalCubicMeter));
 
-        var statement = Assert.Single(await ReportAsync(s => s.GetMonthlyStatementListAsync(period)));
+        var statements = await ReportAsync(s => s.GetMonthlyStatementListAsync(period));
+        Assert.Equal(3, statements.Count);
+        var statement = statements.Single(r => r.PartProjectId == _pt1 && r.StraddleType == "S1");
         Assert.Equal([0, 1, 0, 1, 0, 0, 0, 0, 0, 0], statement.CompletedList);
         Assert.Equal(("Alpha", "B1", 2, 25f), (statement.ProjectName, statement.BeamOrder, statement.TotalCompleted, statement.TotalCubicMeter));
+        Assert.Equal([0, 0, 0, 0, 0, 1, 0, 0, 0, 0], statements.Single(r => r.StraddleType == "S2").CompletedList);
+        Assert.Equal([0, 0, 0, 0, 0, 0, 1, 0, 0, 0], statements.Single(r => r.PartProjectId == k7.PartProjectId).CompletedList);
 
         var yearly = await ReportAsync(s => s.GetYearlyStatementListAsync(new() { StartDate = s0, EndDate = s0.AddMonths(2) }));
-        Assert.Equal(["B1", "B2"], yearly.Select(y => y.BeamOrder));
-        Assert.Equal((4, 1, 3, 37.5f), (yearly[0].AllCount, yearly[0].LastCount, yearly[0].TotalCompleted, yearly[0].TotalCubicMeter));
-        Assert.Equal([2, 1], yearly[0].CompletedList);
-        Assert.Equal([0, 0], yearly[1].CompletedList);
+        Assert.Equal(["B1", "B1", "B2"], yearly.Select(y => y.BeamOrder));
+        var s1 = yearly.Single(y => y.BeamOrder == "B1" && y.StraddleType == "S1");
+        Assert.Equal((5, 1, 4, 50f), (s1.AllCount, s1.LastCount, s1.TotalCompleted, s1.TotalCubicMeter));
+        Assert.Equal([3, 1], s1.CompletedList);
+        var s2 = yearly.Single(y => y.StraddleType == "S2");
+        Assert.Equal((1, 1), (s2.AllCount, s2.TotalCompleted));
+        Assert.Equal([1, 0], s2.CompletedList);
+        Assert.Equal([0, 0], yearly[2].CompletedList);
         var beta = Assert.Single(await ReportAsync(s => s.GetYearlyStatementListAsync(new() { ProjectId = _p2, StartDate = s0, EndDate = s0.AddMonths(2) })));
         Assert.Equal((1, 3f), (beta.AllCount, beta.CubicMeter));
     }

@@ -5,6 +5,7 @@ using NPOI.XSSF.UserModel;
 using Zalvotia.Ics.Production.Components;
 using Zalvotia.Ics.Production.Enums;
 using Zalvotia.Ics.Production.PouringOrders;
+using Zalvotia.Ics.Production.PouringOrders.Dtos;
 using Zalvotia.Ics.ProjectManagement.Projects;
 
 namespace Zalvotia.Ics.Production.Imports;
@@ -72,5 +73,9 @@ public class ProductionImportTZServiceTests : ProductionTestBase
                 Assert.Equal((true, c.PouringTime, ProductionPouringOrderStep.Add), (c.IsPouringOrder, c.PouringOrderTime, c.PouringOrderStep));
             }
         });
+
+        // The import's quality and security user is not in this database: the order still reads back, without user names.
+        var read = await CallAsync<IProductionPouringOrderRecordAppService, ProductionPouringOrderRecordDto>(s => s.GetByComponentIdAsync(a));
+        Assert.Equal(($"JZL-{poured:yyyyMMdd}-4", true, null, null), (read.Code, read.QualityUserId.HasValue, read.QualityUserName, read.SecurityUserName));
     }
 }

@@ -10,6 +10,8 @@ public class ProductionReportMonthlyStatementDto
 
     public string UnitProjectName { get; set; }
 
+    public Guid? PartProjectId { get; set; }
+
     public string StraddleType { get; set; }
 
     public string BeamOrder { get; set; }
