@@ -111,12 +111,11 @@ public class ProductionApplicationAutoMapperProfile : Profile
         CreateMap<CreateProductionInspectionBindingDto, ProductionInspectionBinding>(MemberList.None);
         CreateMap<UpdateProductionInspectionBindingDto, ProductionInspectionBinding>(MemberList.None);
 
-        // Both comma lists are split keeping empty entries, so ComponentIdArr needs every entry to
-        // be a valid Guid. An empty string or a stray comma makes Guid.Parse throw during mapping,
-        // and a null list throws before the split.
+        // The id list is split dropping empty entries, so an empty list or a stray comma maps to no
+        // id; the code list keeps them, and a null list throws before the split.
         CreateMap<ProductionLinePlan, ProductionLinePlanDto>()
             .ForMember(_ => _.PedestalName, opts => opts.Ignore())
-            .ForMember(_ => _.ComponentIdArr, opts => opts.MapFrom((s, d) => s.ComponentIdArr.Split(',', StringSplitOptions.None).Select(item => Guid.Parse(item)).ToArray()))
+            .ForMember(_ => _.ComponentIdArr, opts => opts.MapFrom((s, d) => s.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(item => Guid.Parse(item)).ToArray()))
             .ForMember(_ => _.ComponentCodeArr, opts => opts.MapFrom((s, d) => s.ComponentCodeArr.Split(',', StringSplitOptions.None).ToArray()));
         CreateMap<CreateProductionLinePlanDto, ProductionLinePlan>(MemberList.None);
         CreateMap<UpdateProductionLinePlanDto, ProductionLinePlan>(MemberList.None);

@@ -2,6 +2,7 @@ using System.Security.Claims;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Volo.Abp.Authorization;
 using Volo.Abp.Domain.Entities;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Security.Claims;
@@ -76,4 +77,7 @@ public abstract class ProductionTestBase : IAsyncLifetime
 
     protected Task CallAsync<TService>(Func<TService, Task> call) where TService : notnull
         => WithUnitOfWorkAsync(sp => call(sp.GetRequiredService<TService>()));
+
+    protected Task AnonymousRefusedAsync<TService>(Func<TService, Task> call) where TService : notnull =>
+        Assert.ThrowsAsync<AbpAuthorizationException>(() => WithUnitOfWorkAsync(sp => call(sp.GetRequiredService<TService>()), anonymous: true));
 }

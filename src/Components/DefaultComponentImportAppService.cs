@@ -74,12 +74,12 @@ public class DefaultComponentImportAppService :
                     {
                         if (!beamOrder.Trim().Equals("型号"))
                         {
-                            if (row.GetCell(0).CellType != CellType.Blank)
+                            if (row.GetCell(0) != null && row.GetCell(0).CellType != CellType.Blank)
                             {
                                 straddleType = GetCellString(row, 0);
                             }
 
-                            if (row.GetCell(2).CellType != CellType.Blank)
+                            if (row.GetCell(2) != null && row.GetCell(2).CellType != CellType.Blank)
                             {
                                 pile = GetCellString(row, 2);
                             }
@@ -139,6 +139,15 @@ public class DefaultComponentImportAppService :
             case CellType.Blank: return "";
             case CellType.Numeric: return cell.NumericCellValue.ToString();
             case CellType.String: return cell.StringCellValue;
+            case CellType.Boolean: return cell.BooleanCellValue.ToString();
+            case CellType.Formula:
+                return cell.CachedFormulaResultType switch
+                {
+                    CellType.Numeric => cell.NumericCellValue.ToString(),
+                    CellType.String => cell.StringCellValue,
+                    CellType.Boolean => cell.BooleanCellValue.ToString(),
+                    _ => ""
+                };
             default: return cell.CellType.ToString();
         }
     }

@@ -33,6 +33,7 @@ public class ProductionBindingAppService : ProductionAppService, IProductionBind
 
     public virtual async Task SubmitBindingEndAsync(SubmitBindingInputDto input)
     {
+        await CheckPolicyAsync("Production.Bindings.End");
         var component = await _repository.GetAsync(input.Id);
         if (!component.IsBinding)
         {

@@ -71,7 +71,8 @@ namespace Zalvotia.Ics.Production.Components
 
         public override async Task<ProductionComponentDto> CreateAsync(CreateProductionComponentDto input)
         {
-            var entity = await _repository.FirstOrDefaultAsync(x => x.ProjectId == input.ProjectId && x.No == input.No);
+            await CheckCreatePolicyAsync();
+            var entity = await _repository.FirstOrDefaultAsync(x => x.ProjectId == input.ProjectId && x.UnitProjectId == input.UnitProjectId && x.PartProjectId == input.PartProjectId && x.No == input.No);
             if (entity == null)
             {
                 entity = await MapToEntityAsync(input);
@@ -80,6 +81,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             else
             {
+                await CheckUpdatePolicyAsync();
                 entity = ObjectMapper.Map<UpdateProductionComponentDto, ProductionComponent>(input, entity);
                 entity = await _repository.UpdateAsync(entity);
             }
@@ -88,6 +90,7 @@ namespace Zalvotia.Ics.Production.Components
         }
         public virtual async Task CreateListAsync(List<CreateProductionComponentDto> input)
         {
+            await CheckCreatePolicyAsync();
             var entities = await _repository.GetListAsync();
             var updateEntities = new List<ProductionComponent>();
             var insertEntities = new List<ProductionComponent>();
@@ -116,6 +119,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             if (updateEntities.Count > 0)
             {
+                await CheckUpdatePolicyAsync();
                 await _repository.UpdateManyAsync( updateEntities);
             }
         }
@@ -384,7 +388,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             if (dto.BindingUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.BindingUserId.Value);
+                var user = await _userRepository.FindAsync(dto.BindingUserId.Value);
                 if (user != null)
                 {
                     dto.BindingUserName = user.Name;
@@ -393,7 +397,7 @@ namespace Zalvotia.Ics.Production.Components
 
             if (dto.BindingEndUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.BindingEndUserId.Value);
+                var user = await _userRepository.FindAsync(dto.BindingEndUserId.Value);
                 if (user != null)
                 {
                     dto.BindingEndUserName = user.Name;
@@ -401,7 +405,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             if (dto.FrameworkUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.FrameworkUserId.Value);
+                var user = await _userRepository.FindAsync(dto.FrameworkUserId.Value);
                 if (user != null)
                 {
                     dto.FrameworkUserName = user.Name;
@@ -410,7 +414,7 @@ namespace Zalvotia.Ics.Production.Components
 
             if (dto.FrameworkEndUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.FrameworkEndUserId.Value);
+                var user = await _userRepository.FindAsync(dto.FrameworkEndUserId.Value);
                 if (user != null)
                 {
                     dto.FrameworkEndUserName = user.Name;
@@ -418,7 +422,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             if (dto.SprayCuringUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.SprayCuringUserId.Value);
+                var user = await _userRepository.FindAsync(dto.SprayCuringUserId.Value);
                 if (user != null)
                 {
                     dto.SprayCuringUserName = user.Name;
@@ -427,7 +431,7 @@ namespace Zalvotia.Ics.Production.Components
 
             if (dto.SprayCuringEndUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.SprayCuringEndUserId.Value);
+                var user = await _userRepository.FindAsync(dto.SprayCuringEndUserId.Value);
                 if (user != null)
                 {
                     dto.SprayCuringEndUserName = user.Name;
@@ -435,7 +439,7 @@ namespace Zalvotia.Ics.Production.Components
             }
             if (dto.PouringUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.PouringUserId.Value);
+                var user = await _userRepository.FindAsync(dto.PouringUserId.Value);
                 if (user != null)
                 {
                     dto.PouringUserName = user.Name;
@@ -444,7 +448,7 @@ namespace Zalvotia.Ics.Production.Components
 
             if (dto.PouringEndUserId != null)
             {
-                var user = await _userRepository.GetAsync(dto.PouringEndUserId.Value);
+                var user = await _userRepository.FindAsync(dto.PouringEndUserId.Value);
                 if (user != null)
                 {
                     dto.PouringEndUserName = user.Name;
@@ -621,6 +625,21 @@ namespace Zalvotia.Ics.Production.Components
             foreach (var component in components)
             {
                
+                if (component.InStoragePedestalId != null)
+                {
+                    var inStoragePedestal = await _pedestalRepository.GetAsync(component.InStoragePedestalId.Value, true);
+                    if (inStoragePedestal.ComponentId2 == component.Id)
+                    {
+                        inStoragePedestal.ComponentId2 = null;
+                        inStoragePedestal.ComponentCode2 = null;
+                    }
+                    else if (inStoragePedestal.ComponentId == component.Id)
+                    {
+                        inStoragePedestal.ComponentId = null;
+                        inStoragePedestal.ComponentCode = null;
+                    }
+                    pedestals.Add(inStoragePedestal);
+                }
                 if (component.PlanPedestalId != null)
                 {
                     var pedestal = await _pedestalRepository.GetAsync(component.PlanPedestalId.Value, true);
@@ -651,10 +670,13 @@ namespace Zalvotia.Ics.Production.Components
                 var pedestal = await _pedestalRepository.GetAsync(component.InStoragePedestalId.Value, true);
                 if (component.InStoragePedestalTop)
                 {
-                    pedestal.ComponentId2 = null;
-                    pedestal.ComponentCode2 = null;
+                    if (pedestal.ComponentId2 == component.Id)
+                    {
+                        pedestal.ComponentId2 = null;
+                        pedestal.ComponentCode2 = null;
+                    }
                 }
-                else
+                else if (pedestal.ComponentId == component.Id)
                 {
                     pedestal.ComponentId = null;
                     pedestal.ComponentCode = null;
@@ -754,7 +776,7 @@ namespace Zalvotia.Ics.Production.Components
             var query = await _repository.GetQueryableAsync();
             var dtos = new List<ProductionComponentTimeCountReportDto>();
             var startTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-12);
-            while (startTime < DateTime.Today)
+            while (startTime <= DateTime.Today)
             {
                 var dto = new ProductionComponentTimeCountReportDto()
                 {
@@ -772,7 +794,7 @@ namespace Zalvotia.Ics.Production.Components
             var query = await _repository.GetQueryableAsync();
             var dtos = new List<ProductionComponentTimeCountReportDto>();
             var startTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-11);
-            while (startTime < DateTime.Today)
+            while (startTime <= DateTime.Today)
             {
                 var dto = new ProductionComponentTimeCountReportDto()
                 {

@@ -23,6 +23,7 @@ namespace Zalvotia.Ics.Production.Components
         /// </summary>
         public virtual async Task SubmitFrameworkEndAsync(SubmitFrameworkInputDto input)
         {
+            await CheckPolicyAsync("Production.Frameworks.End");
             var c = await _repository.GetAsync(input.Id);
 
             if (!c.IsFramework) throw new UserFriendlyException(L["CheckNoFrameworkStart"], logLevel: Microsoft.Extensions.Logging.LogLevel.Warning);

@@ -80,9 +80,8 @@ public class ProductionPouringAppService : ProductionAppService, IProductionPour
             if (component.PlanPedestalId != null)
             {
                 var pedestal=await _pedestalRepository.GetAsync(component.PlanPedestalId.Value);
-                // The bed is cleared without checking that it holds this component, so it frees
-                // whatever component it currently records.
-                if(pedestal.ComponentId != null)
+                // The bed is cleared only while it still holds this component.
+                if(pedestal.ComponentId == component.Id)
                 {
                     pedestal.ComponentId = null;
                     pedestal.ComponentCode = "";

@@ -77,6 +77,7 @@ public class ProductionAreaAppService : CrudAppService<ProductionArea, Productio
 	/// <returns></returns>
 	public virtual async Task<ListResultDto<ProductionAreaDto>> GetAllListAsync()
 	{
+		await CheckGetListPolicyAsync();
 		// Returns every area with no paging or name filter, still enriched with type data through
 		// the same mapping as the paged list.
 		var list = await _repository.GetListAsync(includeDetails: false);

@@ -32,11 +32,11 @@ public class ProductionProcessesSettingAppService(IProductionProcessesSettingRep
     public async override Task<PagedResultDto<Dtos.ProductionProcessesSettingDto>> GetListAsync(Dtos.ProductionProcessesSettingGetListInput input)
     {
         var results = await base.GetListAsync(input);
-        if (!results.Items.Any())
+        if (results.TotalCount == 0)
         {
 
-            // Seeds one default setting per listed production step, only when the filtered page
-            // came back empty. Each CreateAsync checks the Create policy, so a caller with list
+            // Seeds one default setting per listed production step, only when no setting exists
+            // yet. Each CreateAsync checks the Create policy, so a caller with list
             // rights but no create right fails here.
             List<Enums.ProductionComponentCurrentState> values =
                 [

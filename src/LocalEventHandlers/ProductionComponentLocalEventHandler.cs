@@ -113,9 +113,9 @@ public class ProductionComponentLocalEventHandler(
                         var plan = await linePlanRepository.AsyncExecuter.FirstOrDefaultAsync(productionLinePlan);
                         if (plan != null)
                         {
-                            // Guid.Parse throws on any empty or malformed entry in ComponentIdArr,
-                            // so a trailing comma fails the whole handler.
-                            var componentIdArr = plan.ComponentIdArr.Split(',').Select(Guid.Parse)
+                            // Empty entries in ComponentIdArr are skipped; Guid.Parse throws on a
+                            // malformed one, which fails the whole handler.
+                            var componentIdArr = plan.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(Guid.Parse)
                              .Where(c => c != component.Id).ToArray();
                             if (componentIdArr.Any())
                             {

@@ -43,13 +43,14 @@ public class ProductionLinePlanLocalEventHandler :
 
     public async Task HandleEventAsync(EntityChangedEventData<ProductionLinePlan> eventData)
     {
+        if (!IsEnable) return;
         var plan = eventData.Entity;
         // Only deletion is handled; other changes to a plan raise this event but do nothing here.
         if (plan.IsDeleted)
         {
-            // ComponentIdArr is a comma-separated list of GUIDs; an empty string or any malformed
-            // entry makes Guid.Parse throw, aborting the whole handler.
-            var componentIdArr = plan.ComponentIdArr.Split(',').Select(Guid.Parse).ToArray();
+            // ComponentIdArr is a comma-separated list of GUIDs; empty entries are skipped, a
+            // malformed entry makes Guid.Parse throw, aborting the whole handler.
+            var componentIdArr = plan.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(Guid.Parse).ToArray();
             var components = await ComponentRepository.GetListAsync(_ => componentIdArr.Contains(_.Id));
             foreach (var component in components)
             {

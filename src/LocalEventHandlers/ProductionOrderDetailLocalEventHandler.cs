@@ -157,8 +157,9 @@ public class ProductionOrderDetailLocalEventHandler :
             .Where(_ => _.OD.Id != detail.Id && _.OD.BeamOrder == detail.BeamOrder && _.O.PartProjectId == partProjectId)
             .Select(_ => _.OD.Count);
 
-        // With no other matching lines the sum is zero, so the total is just this line's Count.
-        var detailCount = await _orderDetailRepository.AsyncExecuter.SumAsync(countQuery) + detail.Count;
+        // With no other matching lines the sum is zero, so the total is just this line's Count; a
+        // deleted line adds nothing.
+        var detailCount = await _orderDetailRepository.AsyncExecuter.SumAsync(countQuery) + (detail.IsDeleted ? 0 : detail.Count);
 
         return detailCount;
     }

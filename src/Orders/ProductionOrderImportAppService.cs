@@ -48,7 +48,7 @@ namespace Zalvotia.Ics.Production.Orders
                 {
                     IWorkbook oWorkbook;
                     // The caller picks the format; a buffer of the other format fails to open and
-                    // the import returns the error message.
+                    // the import throws the error message.
                     if (!isXlsx)
                         oWorkbook = new HSSFWorkbook(ms);//Excel 2007前版本
                     else
@@ -153,10 +153,9 @@ namespace Zalvotia.Ics.Production.Orders
             }
             catch (Exception e)
             {
-                // Any failure, including a missing order or an unreadable workbook, comes back as
-                // the exception message instead of throwing, so callers must tell an error from a
-                // result by the text alone.
-                return e.Message;
+                // Any failure, including a missing order or an unreadable workbook, is thrown with
+                // its message, so the unit of work rolls back what the import wrote.
+                throw new UserFriendlyException(e.Message, innerException: e);
             }
         }
 
@@ -250,11 +249,11 @@ namespace Zalvotia.Ics.Production.Orders
                 case CellType.Numeric:
                     var res = cell.NumericCellValue.ToString();
                     return res;
-                // For a formula cell this reads the cached string result; a formula with a numeric
-                // result makes NPOI throw here.
+                // For a formula cell this reads the cached result.
                 case CellType.String:
-                case CellType.Formula:
                     return cell.StringCellValue;
+                case CellType.Formula:
+                    return cell.CachedFormulaResultType == CellType.Numeric ? cell.NumericCellValue.ToString() : cell.StringCellValue;
                 default:
                     // Other cell kinds, such as booleans and errors, yield the type name as the
                     // cell text.

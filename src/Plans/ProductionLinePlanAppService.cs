@@ -243,7 +243,7 @@ namespace Zalvotia.Ics.Production.Plans
 
             // Components come back in the order stored in the plan. Each id goes through the
             // component app service, so its own mapping and permission checks apply.
-            foreach (var compId in productionLine.ComponentIdArr.Split(',')) 
+            foreach (var compId in productionLine.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries)) 
             {
                 var componentId = Guid.Parse(compId);
 

@@ -167,6 +167,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
     public virtual async Task<ProductionPouringOrderRecordDto> UpdateQualityAsync(Guid id, ProductionPouringOrderCheckState state, DateTime time, string remark)
     {
+        await CheckUpdatePolicyAsync();
         var entity = await _repository.GetAsync(id);
         entity.QualityState = state;
         entity.QualityTime = time;
@@ -185,6 +186,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
     public virtual async Task<ProductionPouringOrderRecordDto> UpdateSecurityAsync(Guid id, ProductionPouringOrderCheckState state, DateTime time, string slump, string remark)
     {
+        await CheckUpdatePolicyAsync();
         var entity = await _repository.GetAsync(id);
         entity.SecurityState = state;
         if(entity.SecurityState == ProductionPouringOrderCheckState.Agree)
@@ -258,7 +260,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
             };
 
         var totalCount = await AsyncExecuter.CountAsync(complexQuery);
-        var queryResult = await AsyncExecuter.ToListAsync(complexQuery.OrderBy(input.Sorting).Skip(input.SkipCount).Take(input.MaxResultCount));
+        var queryResult = await AsyncExecuter.ToListAsync(complexQuery.OrderBy(input.Sorting.IsNullOrWhiteSpace() ? "PouringTime desc" : input.Sorting).Skip(input.SkipCount).Take(input.MaxResultCount));
         if (queryResult.Count() > 0) 
         {
             //补充项目名字
@@ -289,6 +291,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
     public virtual async Task<ProductionPouringOrderRecordDto> CheckAsync(Guid id, ProductionPouringOrderRecordSecurityCheckInputDto input)
     {
+        await CheckUpdatePolicyAsync();
         var entity = await _repository.GetAsync(id);
         if (entity.CurrentStep != ProductionPouringOrderStep.Security)
         {
@@ -342,6 +345,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
     public virtual async Task<ProductionPouringOrderRecordDto> CheckAsync(Guid id, ProductionPouringOrderRecordQualityCheckInputDto input)
     {
+        await CheckUpdatePolicyAsync();
         var entity = await _repository.GetAsync(id);
         if (entity.CurrentStep != ProductionPouringOrderStep.Quality)
         {

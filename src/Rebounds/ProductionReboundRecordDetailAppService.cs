@@ -27,6 +27,7 @@ namespace Zalvotia.Ics.Production.Rebounds
         }
         public virtual async Task<ListResultDto<ProductionReboundRecordDetailDto>> GetAllListAsync(Guid recordId)
         {
+            await CheckGetListPolicyAsync();
             var list=await _repository.GetListAsync(_=> _.RecordId == recordId);
             return new ListResultDto<ProductionReboundRecordDetailDto>(await MapToGetListOutputDtosAsync(list));
         }

@@ -17,11 +17,10 @@ namespace Zalvotia.Ics.Production.Rebounds
         IProductionReboundRecordImageAppService
     {
         /// <summary>
-        /// Both reads are gated by the steel-bar record permission rather than a rebound-specific
-        /// one, so changing or revoking that permission also changes who can see these photos.
+        /// Both reads are gated by the rebound record permission, as the record and its details are.
         /// </summary>
-        protected override string GetPolicyName { get; set; } = "Production.ProductionSteelBarRecord";
-        protected override string GetListPolicyName { get; set; } = "Production.ProductionSteelBarRecord";
+        protected override string GetPolicyName { get; set; } = "Production.ProductionReboundRecord";
+        protected override string GetListPolicyName { get; set; } = "Production.ProductionReboundRecord";
 
         private readonly IProductionReboundRecordImageRepository _repository;
 

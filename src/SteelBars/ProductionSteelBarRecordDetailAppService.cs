@@ -37,6 +37,7 @@ namespace Zalvotia.Ics.Production.SteelBars
 
         public virtual async Task<ListResultDto<ProductionSteelBarRecordDetailDto>> GetAllListAsync(Guid recordId)
         {
+            await CheckGetListPolicyAsync();
             var entities = await _repository.GetListAsync(_ => _.RecordId == recordId);
             return new ListResultDto<ProductionSteelBarRecordDetailDto>(
                 await MapToGetListOutputDtosAsync(entities)

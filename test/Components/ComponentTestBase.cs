@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp;
-using Volo.Abp.Authorization;
 using Volo.Abp.Domain.Entities;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.EventBus;
@@ -43,9 +42,6 @@ public abstract class ComponentTestBase : ProductionTestBase
 
     protected Task<ProductionComponent> ComponentAsync(Guid id) => FindAsync<ProductionComponent>(id);
     protected Task<PrefabricationYardPedestal> PedestalAsync(Guid id) => FindAsync<PrefabricationYardPedestal>(id);
-
-    protected Task AnonymousRefusedAsync<TService>(Func<TService, Task> call) where TService : notnull =>
-        Assert.ThrowsAsync<AbpAuthorizationException>(() => WithUnitOfWorkAsync(sp => call(sp.GetRequiredService<TService>()), anonymous: true));
 
     /// <summary>The message of the UserFriendlyException the call is refused with.</summary>
     protected async Task<string> RefusedAsync<TService>(Func<TService, Task> call) where TService : notnull => await RefusedAsync(() => CallAsync(call));

@@ -37,6 +37,10 @@ public class ProductionComponentAppServiceTests : ComponentTestBase
         var first = await CallAsync<S, ProductionComponentDto>(s => s.CreateAsync(new() { ProjectId = ProjectId, No = "B#1", Remark = "a" }));
         var second = await CallAsync<S, ProductionComponentDto>(s => s.CreateAsync(new() { ProjectId = ProjectId, No = "B#1", Remark = "b" }));
         Assert.Equal((first.Id, "b"), (second.Id, (await ComponentAsync(first.Id)).Remark));
+        var otherUnit = await CallAsync<S, ProductionComponentDto>(s => s.CreateAsync(new() { ProjectId = ProjectId, UnitProjectId = Guid.NewGuid(), No = "B#1" }));
+        Assert.NotEqual(first.Id, otherUnit.Id);
+        await AnonymousRefusedAsync<S>(s => s.CreateAsync(new() { ProjectId = ProjectId, No = "B#2" }));
+        await AnonymousRefusedAsync<S>(s => s.CreateListAsync([new() { ProjectId = ProjectId, No = "B#2" }]));
 
         await AnonymousRefusedAsync<S>(s => s.UpdateAsync(first.Id, new() { Remark = "x" }));
         var updated = await CallAsync<S, ProductionComponentDto>(s => s.UpdateAsync(first.Id, new() { Remark = "c" }));
@@ -51,7 +55,7 @@ public class ProductionComponentAppServiceTests : ComponentTestBase
         ProjectId = (await SeedAsync(new ProjectInfo { Name = "Bridge", SysNo = "Production" })).Id;
         var unit = await SeedAsync(new UnitProject { Name = "Unit", SysNo = "Production" });
         var (bed, store) = (await SeedPedestalAsync("Bed"), await SeedAsync(new PrefabricationYardStorage { Name = "Store" }));
-        var c = await SeedComponentAsync("B#1", c => { c.UnitProjectId = unit.Id; c.PlanPedestalId = bed.Id; c.InStorageStorageId = store.Id; c.BindingUserId = AdminId; });
+        var c = await SeedComponentAsync("B#1", c => { c.UnitProjectId = unit.Id; c.PlanPedestalId = bed.Id; c.InStorageStorageId = store.Id; c.BindingUserId = AdminId; c.BindingEndUserId = Guid.NewGuid(); });
         var slot = await SeedPedestalAsync("Slot", p => { p.ComponentId = Guid.NewGuid(); p.ComponentId2 = c.Id; });
         await ChangeAsync(e => e.InStoragePedestalId = e.PedestalId = slot.Id, c.Id);
 
@@ -59,7 +63,7 @@ public class ProductionComponentAppServiceTests : ComponentTestBase
         var listed = (await CallAsync<S, PagedResultDto<ProductionComponentDto>>(s => s.GetListAsync(new()))).Items.Single();
         foreach (var d in new[] { dto, listed })
             Assert.Equal(("Bridge", "Unit", "Bed", "Slot", "Store"), (d.ProjectName, d.UnitProjectName, d.PlanPedestalName, d.InStoragePedestalName, d.InStorageStorageName));
-        Assert.Equal(("Slot-top", "Administrator"), (dto.PedestalName, dto.BindingUserName));
+        Assert.Equal(("Slot-top", "Administrator", null), (dto.PedestalName, dto.BindingUserName, dto.BindingEndUserName));
     }
 
     private async Task<string> NosAsync(ProductionComponentGetListInput input)
@@ -176,6 +180,7 @@ public class ProductionComponentAppServiceTests : ComponentTestBase
         await CallAsync<S>(s => s.DeleteInStorageAsync([c3.Id]));
         Assert.Equal((false, bed3.Id), ((await ComponentAsync(c3.Id)).IsInStorage, (await ComponentAsync(c3.Id)).PedestalId));
         Assert.Equal((c3.Id, PrefabricationYardPedestalState.Occupied), ((await PedestalAsync(bed3.Id)).ComponentId, (await PedestalAsync(bed3.Id)).State));
+        Assert.Equal((null, c2.Id), ((await PedestalAsync(slot.Id)).ComponentId, (await PedestalAsync(slot.Id)).ComponentId2));
     }
 
     [Fact]

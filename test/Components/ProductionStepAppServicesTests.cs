@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Data;
 using Zalvotia.Ics.MessageCenter.Records.Etos;
@@ -33,6 +34,7 @@ public class ProductionBindingAppServiceTests : ComponentTestBase
         await AnonymousRefusedAsync<B>(s => s.SubmitBindingStartAsync(new() { Id = c.Id }));
         Assert.Equal("Binding has not started.", await RefusedAsync<B>(s => s.SubmitBindingEndAsync(new() { Id = c.Id })));
         await CallAsync<B>(s => s.SubmitBindingStartAsync(new() { Id = c.Id }));
+        await AnonymousRefusedAsync<B>(s => s.SubmitBindingEndAsync(new() { Id = c.Id }));
         await CallAsync<B>(s => s.SubmitBindingEndAsync(new() { Id = c.Id }));
         Assert.Equal("Binding has already ended.", await RefusedAsync<B>(s => s.SubmitBindingStartAsync(new() { Id = c.Id })));
         Assert.Equal((true, AdminId), ((await ComponentAsync(c.Id)).IsBindingEnd, (await ComponentAsync(c.Id)).BindingEndUserId));
@@ -48,6 +50,7 @@ public class ProductionFrameworkAppServiceTests : ComponentTestBase
         Assert.Equal("Framework has not started.", await RefusedAsync<F>(s => s.SubmitFrameworkEndAsync(new() { Id = c.Id })));
         await CallAsync<F>(s => s.SubmitFrameworkStartAsync(new() { Id = c.Id }));
         Assert.Equal("Framework of component A#1 has already started.", await RefusedAsync<F>(s => s.SubmitFrameworkStartAsync(new() { Id = c.Id })));
+        await AnonymousRefusedAsync<F>(s => s.SubmitFrameworkEndAsync(new() { Id = c.Id }));
         await CallAsync<F>(s => s.SubmitFrameworkEndAsync(new() { Id = c.Id }));
         Assert.Equal((true, AdminId), ((await ComponentAsync(c.Id)).IsFrameworkEnd, (await ComponentAsync(c.Id)).FrameworkEndUserId));
     }
@@ -72,6 +75,11 @@ public class ProductionPouringAppServiceTests : ComponentTestBase
         var freed = await PedestalAsync(bedA.Id);
         Assert.Equal((null, PrefabricationYardPedestalState.Default, x.Id), (freed.ComponentId, freed.State, (await PedestalAsync(bedX.Id)).ComponentId));
         Assert.Equal((true, AdminId), ((await ComponentAsync(a.Id)).IsPouringEnd, (await ComponentAsync(a.Id)).PouringEndUserId));
+
+        // Ending again after the bed went to another component leaves that component on it.
+        await WithUnitOfWorkAsync(async sp => (await sp.GetRequiredService<IPrefabricationYardPedestalRepository>().GetAsync(bedA.Id)).ComponentId = x.Id);
+        await CallAsync<P>(s => s.EndAsync(new() { Id = a.Id }));
+        Assert.Equal(x.Id, (await PedestalAsync(bedA.Id)).ComponentId);
     }
 }
 

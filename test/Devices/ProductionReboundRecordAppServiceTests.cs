@@ -34,6 +34,7 @@ public class ProductionReboundRecordAppServiceTests : ProductionTestBase
             s => s.GetAllListAsync(uploaded.Id));
         Assert.Equal(["31", "32", "33"], all.Items.Single(d => d.Index == 1).Values);
         Assert.Empty(all.Items.Single(d => d.Index == 2).Values);
+        await AnonymousRefusedAsync<IProductionReboundRecordDetailAppService>(s => s.GetAllListAsync(uploaded.Id));
         var paged = await CallAsync<IProductionReboundRecordDetailAppService, Volo.Abp.Application.Dtos.PagedResultDto<ProductionReboundRecordDetailDto>>(
             s => s.GetListAsync(new ProductionReboundRecordDetailGetListInput { RecordId = uploaded.Id }));
         Assert.Equal(2, paged.TotalCount);

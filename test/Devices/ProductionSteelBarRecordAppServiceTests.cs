@@ -34,6 +34,7 @@ public class ProductionSteelBarRecordAppServiceTests : ProductionTestBase
         var details = await CallAsync<IProductionSteelBarRecordDetailAppService, ListResultDto<ProductionSteelBarRecordDetailDto>>(s => s.GetAllListAsync(uploaded.Id));
         Assert.Equal([0, 1], details.Items.Select(d => d.Direction).Order());
         Assert.All(details.Items, d => Assert.InRange(d.ServerTime, before, DateTime.Now));
+        await AnonymousRefusedAsync<IProductionSteelBarRecordDetailAppService>(s => s.GetAllListAsync(uploaded.Id));
 
         var images = await CallAsync<IProductionSteelBarRecordImageAppService, PagedResultDto<ProductionSteelBarRecordImageDto>>(
             s => s.GetListAsync(new() { RecordId = uploaded.Id }));

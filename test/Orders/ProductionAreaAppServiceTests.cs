@@ -35,6 +35,7 @@ public class ProductionAreaAppServiceTests : ProductionTestBase
         await CallAsync<IProductionAreaAppService>(s => s.DeleteAsync(a1.Id));
         await CallAsync<IProductionAreaTypeAppService>(s => s.DeleteAsync(store.Id));
         Assert.Single((await AllAreas()).Items);
+        await AnonymousRefusedAsync<IProductionAreaAppService>(s => s.GetAllListAsync());
         Assert.Equal("PL,SR", await Types(new()));
     }
 }

@@ -89,4 +89,17 @@ public class ProductionLinePlanAppServiceTests : OrdersTestBase
         var pedestal = await PedestalAsync();
         Assert.Equal((PrefabricationYardPedestalState.Free, null, ""), (pedestal.State, pedestal.ComponentId, pedestal.ComponentCode));
     }
+
+    [Fact]
+    public async Task A_plan_updated_to_no_components_reads_back_empty_and_its_delete_frees_the_pedestal()
+    {
+        var (pedestalId, c) = await SeedAsync(1);
+        var plan = await PlanAsync(pedestalId, c[0]);
+
+        var updated = await CallAsync<IProductionLinePlanAppService, ProductionLinePlanDto>(s => s.UpdateAsync(plan.Id, new() { PedestalId = pedestalId, PlanTime = Tomorrow, ComponentIdArr = "" }));
+        Assert.Empty(updated.ComponentIdArr);
+
+        await CallAsync<IProductionLinePlanAppService>(s => s.DeleteAsync(plan.Id));
+        Assert.Equal(PrefabricationYardPedestalState.Free, (await PedestalAsync()).State);
+    }
 }

@@ -42,5 +42,6 @@ public class ProductionOrderDetailAppServiceTests : OrdersTestBase
 
         await CallAsync<IProductionOrderDetailAppService>(s => s.DeleteAsync(line1.Id));
         Assert.True((await RowsAsync<ProductionOrderDetail>(d => d.Id == line1.Id)).Single().IsDeleted);
+        Assert.Equal("B1#1,-B1#2,-B1#3,-B1#4", await ComponentNosAsync(type.Id));
     }
 }

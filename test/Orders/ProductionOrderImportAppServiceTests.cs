@@ -1,6 +1,7 @@
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
+using Volo.Abp;
 using Volo.Abp.Data;
 using Zalvotia.Ics.Production.Components;
 
@@ -32,7 +33,7 @@ public class ProductionOrderImportAppServiceTests : OrdersTestBase
         => CallAsync<IProductionOrderImportAppService, string>(s => s.ImportAsync(file, isXlsx, orderId));
 
     [Fact]
-    public async Task Xlsx_and_xls_rows_create_or_update_types_and_lines_and_a_failure_comes_back_as_its_message()
+    public async Task Xlsx_and_xls_rows_create_or_update_types_and_lines_and_a_failure_throws_its_message()
     {
         var p = await SeedPartAsync("P1");
         var order = await SeedOrderAsync(p, "O1");
@@ -59,8 +60,8 @@ public class ProductionOrderImportAppServiceTests : OrdersTestBase
         Assert.Equal("B3#1", await ComponentNosAsync((await RowsAsync<ProductionComponentTypeInfo>(t => t.BeamOrder == "B3")).Single().Id));
         Assert.Equal("0", await ImportAsync(Workbook(new XSSFWorkbook()), true, order.Id));
 
-        var failed = await ImportAsync(Workbook(new XSSFWorkbook(), ["S1", "B4", "", "many", 1.0]), true, order.Id);
-        Assert.False(failed == "0" || string.IsNullOrWhiteSpace(failed));
+        var failed = await Assert.ThrowsAsync<UserFriendlyException>(() => ImportAsync(Workbook(new XSSFWorkbook(), ["S1", "B4", "", "many", 1.0]), true, order.Id));
+        Assert.IsType<FormatException>(failed.InnerException);
         Assert.Equal(3, (await RowsAsync<ProductionOrderDetail>()).Count);
     }
 }

@@ -19,6 +19,7 @@ public class ProductionProcessesSettingAppServiceTests : OrdersTestBase
         var seeded = await ListAsync();
         Assert.Equal("InRebar,InRebarCompleted,Loaded,Unloaded,Vibrating,VibratorMove,VibratorStop,Scalping,Demolding,Stored,Unstored",
             string.Join(",", seeded.Items.Select(x => x.Processes).Order()));
+        Assert.Equal(11, (await CallAsync<IProductionProcessesSettingAppService, PagedResultDto<ProductionProcessesSettingDto>>(s => s.GetListAsync(new() { SkipCount = 50 }))).TotalCount);
 
         var stored = seeded.Items.Single(x => x.Processes == ProductionComponentCurrentState.Stored);
         await CallAsync<IProductionProcessesSettingAppService>(s => s.UpdateAsync(stored.Id, new() { MessageGroupId = group.Id }));

@@ -72,6 +72,8 @@ public class ProductionPouringOrderRecordAppServiceTests : ProductionTestBase
         var quality = new ProductionPouringOrderRecordQualityCheckInputDto { QualityState = ProductionPouringOrderCheckState.Agree, QualityTime = DateTime.Today };
         var security = new ProductionPouringOrderRecordSecurityCheckInputDto { State = ProductionPouringOrderCheckState.Agree, Time = DateTime.Today, Slump = "180", Onsite = "ok", SecurityUserName = "s", Recipe = "R1" };
 
+        await AnonymousRefusedAsync<IProductionPouringOrderRecordAppService>(s => s.CheckAsync(order.Id, quality));
+        await AnonymousRefusedAsync<IProductionPouringOrderRecordAppService>(s => s.CheckAsync(order.Id, security));
         // At the Pouring step (state Receiving) neither check is taken.
         await Assert.ThrowsAsync<UserFriendlyException>(() => Call(s => s.CheckAsync(order.Id, quality)));
         Assert.Equal(ProductionPouringOrderStep.Quality, (await UpdateAsync(order.Id, ProductionPouringOrderCheckState.Agree)).CurrentStep);
@@ -101,6 +103,8 @@ public class ProductionPouringOrderRecordAppServiceTests : ProductionTestBase
     public async Task Update_quality_and_security_directly_set_steps_and_clear_a_refused_security()
     {
         var order = await CreateOrderAsync((await SeedComponentAsync("B1#3")).Id);
+        await AnonymousRefusedAsync<IProductionPouringOrderRecordAppService>(s => s.UpdateQualityAsync(order.Id, ProductionPouringOrderCheckState.Agree, DateTime.Today, null));
+        await AnonymousRefusedAsync<IProductionPouringOrderRecordAppService>(s => s.UpdateSecurityAsync(order.Id, ProductionPouringOrderCheckState.Agree, DateTime.Today, "160", "fine"));
 
         var quality = await Call(s => s.UpdateQualityAsync(order.Id, ProductionPouringOrderCheckState.Agree, DateTime.Today, null));
         Assert.Equal((ProductionPouringOrderStep.Security, "", AdminId), (quality.CurrentStep, quality.QualityRemark, quality.QualityUserId!.Value));
@@ -144,6 +148,7 @@ public class ProductionPouringOrderRecordAppServiceTests : ProductionTestBase
         Assert.Equal(3, page.TotalCount);
         var row = Assert.Single(page.Items);
         Assert.Equal(("B1#8", "CB1#8", "Bridge 7", "S1"), (row.No, row.Code, row.ProjectName, row.StraddleType));
+        Assert.Equal(3, (await Call(s => s.GetComponentListAsync(new ProductionPouringOrderRecordGetListInput { ProjectId = _projectId }))).Items.Count);
     }
 
     [Fact]
