@@ -66,7 +66,7 @@ public class ProductionPouringOrderRecord : FullAuditedAggregateRoot<Guid>, IMul
         string betLev,
         string recipe,
         double prodMete,
-        ProductionPouringOrderCheckState productionPouringOrderCheckState,
+        ProductionPouringOrderCheckState state,
         string remark,
         ProductionPouringOrderCheckState qualityState,
         Guid? qualityUserId,
@@ -77,7 +77,7 @@ public class ProductionPouringOrderRecord : FullAuditedAggregateRoot<Guid>, IMul
         string securityUserName,
         DateTime? securityTime,
         string securityRemark,
-        ProductionPouringOrderCheckState checkState3,
+        ProductionPouringOrderCheckState blendState,
         string workerName,
         bool isProduction,
         ProductionPouringOrderStep currentStep,
@@ -96,7 +96,7 @@ public class ProductionPouringOrderRecord : FullAuditedAggregateRoot<Guid>, IMul
         BetLev = betLev;
         Recipe = recipe;
         ProdMete = prodMete;
-        State = productionPouringOrderCheckState;
+        State = state;
         Remark = remark;
         QualityState = qualityState;
         QualityUserId = qualityUserId;
@@ -107,7 +107,7 @@ public class ProductionPouringOrderRecord : FullAuditedAggregateRoot<Guid>, IMul
         SecurityUserName = securityUserName;
         SecurityTime = securityTime;
         SecurityRemark = securityRemark;
-        BlendState = checkState3;
+        BlendState = blendState;
         WorkerName = workerName;
         IsProduction = isProduction;
         CurrentStep = currentStep;

@@ -44,7 +44,7 @@ public class ProductionImportTZService : ProductionAppService, IProductionImport
         IWorkbook? book = null;
         using (MemoryStream ms = new MemoryStream(excelData))
         {
-            book = isXlsx ? book = new XSSFWorkbook(ms) : book = new HSSFWorkbook(ms);
+            book = isXlsx ? new XSSFWorkbook(ms) : new HSSFWorkbook(ms);
             for (int i = 0; i < book.NumberOfSheets; i++)
             {
                 ISheet sheet = book.GetSheetAt(i);
@@ -72,16 +72,16 @@ public class ProductionImportTZService : ProductionAppService, IProductionImport
     private async Task<string> DoSheetDataAsync(ISheet sheet, ProjectInfo project, List<ProductionComponent> components, List<ProductionPouringOrderRecord> pouringOrders)
     {
         StringBuilder msg = new StringBuilder();
-        var anGuid = Guid.Parse("3a0c5a40-b76a-86db-bdf1-912792e12d1b");
-        var ienumerator = sheet.GetRowEnumerator();
-        List<ProductionComponent> insertRecords = new List<ProductionComponent>();            
-        List<ProductionPouringOrderRecord> pouringOrderInsers = new List<ProductionPouringOrderRecord>();
+        var checkUserId = Guid.Parse("3a0c5a40-b76a-86db-bdf1-912792e12d1b");
+        var rows = sheet.GetRowEnumerator();
+        List<ProductionComponent> updateRecords = new List<ProductionComponent>();            
+        List<ProductionPouringOrderRecord> pouringOrderInserts = new List<ProductionPouringOrderRecord>();
         int index = 0;
-        while (ienumerator.MoveNext())
+        while (rows.MoveNext())
         {
             if (index++ < 3)//补充绑扎，浇筑和蒸养的数据
                 continue;
-            IRow row = (IRow)ienumerator.Current;
+            IRow row = (IRow)rows.Current;
             string no = GetCellString(row, 3);
             if (!string.IsNullOrEmpty(no))
             {
@@ -117,33 +117,33 @@ public class ProductionImportTZService : ProductionAppService, IProductionImport
                 if (bindingTime != null)
                 {
                     bindingTime = ((DateTime)bindingTime).AddHours(8).AddMinutes(random.Next(5, 120)).AddSeconds(random.Next(0, 59));
-                    bindingEndTime = ((DateTime?)bindingTime)?.AddMinutes(105 + random.Next(0, 30)).AddSeconds(random.Next(0, 59));
+                    bindingEndTime = bindingTime?.AddMinutes(105 + random.Next(0, 30)).AddSeconds(random.Next(0, 59));
                 }
 
                 if (formTime != null)
                 {
                     formTime = ((DateTime)formTime).AddHours(12).AddMinutes(random.Next(5, 120)).AddSeconds(random.Next(0, 59));
-                    formEndTime = ((DateTime?)formTime)?.AddMinutes(105 + random.Next(0, 30)).AddSeconds(random.Next(0, 59));
+                    formEndTime = formTime?.AddMinutes(105 + random.Next(0, 30)).AddSeconds(random.Next(0, 59));
                 }
                 if (pouringTime != null)
                 {
                     pouringTime = ((DateTime)pouringTime).AddHours(16).AddMinutes(random.Next(5, 60)).AddSeconds(random.Next(0, 59));
-                    pouringEndTime = ((DateTime?)pouringTime)?.AddHours(3);
-                    sprayTime = ((DateTime?)pouringEndTime)?.AddHours(24);
-                    sprayEndTime = ((DateTime?)sprayTime)?.AddHours(48);
+                    pouringEndTime = pouringTime?.AddHours(3);
+                    sprayTime = pouringEndTime?.AddHours(24);
+                    sprayEndTime = sprayTime?.AddHours(48);
                 }
                 GetDateTime(row, 9);//装梁时间
                 var shipTime = GetDateTime(row, 10);
-                var JZUserInTime = GetDateTime(row, 11);
-                var LingTime = shipTime == null ? null : ((DateTime?)shipTime)?.AddDays(1);
-                if (JZUserInTime != null && LingTime == null)
-                    LingTime = ((DateTime)JZUserInTime).AddMonths(-1);
-                if (LingTime == null && JZUserInTime != null)
-                    LingTime = JZUserInTime;
-                if (sprayTime == null && LingTime != null)
+                var outStorageTime = GetDateTime(row, 11);
+                var inStorageTime = shipTime?.AddDays(1);
+                if (outStorageTime != null && inStorageTime == null)
+                    inStorageTime = ((DateTime)outStorageTime).AddMonths(-1);
+                if (inStorageTime == null && outStorageTime != null)
+                    inStorageTime = outStorageTime;
+                if (sprayTime == null && inStorageTime != null)
                 {
-                    sprayTime = LingTime;
-                    sprayEndTime = LingTime;
+                    sprayTime = inStorageTime;
+                    sprayEndTime = inStorageTime;
                 }
                 if (pouringTime == null && sprayTime != null)
                 {
@@ -190,23 +190,23 @@ public class ProductionImportTZService : ProductionAppService, IProductionImport
                     {
                         DateTime pouringOrderTime = (DateTime)pouringTime;
                         //浇筑任务书
-                        string orderno = $"{"JZL"}-{pouringOrderTime.ToString("yyyyMMdd")}-{index}";
+                        string orderno = $"JZL-{pouringOrderTime.ToString("yyyyMMdd")}-{index}";
                         string buildingName = GetCellString(row, 1);
                         order = new ProductionPouringOrderRecord(GuidGenerator.Create(),
                             CurrentTenant.Id,
                             orderno,
                             orderno,
-                            (DateTime)pouringTime, project.Id, Guid.Empty, Guid.Empty, component.Id, buildingName, "", "", 0,
-                            productionPouringOrderCheckState: ProductionPouringOrderCheckState.UnDo,
+                            pouringOrderTime, project.Id, Guid.Empty, Guid.Empty, component.Id, buildingName, "", "", 0,
+                            state: ProductionPouringOrderCheckState.UnDo,
                             "",
                             ProductionPouringOrderCheckState.UnDo,
-                            anGuid, pouringOrderTime, "",
+                            checkUserId, pouringOrderTime, "",
                             ProductionPouringOrderCheckState.UnDo,
-                            anGuid, "", pouringOrderTime, "",
-                            checkState3: ProductionPouringOrderCheckState.UnDo,
+                            checkUserId, "", pouringOrderTime, "",
+                            blendState: ProductionPouringOrderCheckState.UnDo,
                             "管理员", false, ProductionPouringOrderStep.Add,
                             new Volo.Abp.Data.ExtraPropertyDictionary());
-                        pouringOrderInsers.Add(order);
+                        pouringOrderInserts.Add(order);
                     }
                 }
                 component.IsPouring = pouringTime != null;
@@ -219,18 +219,18 @@ public class ProductionImportTZService : ProductionAppService, IProductionImport
                 component.IsSprayCuringEnd = sprayEndTime != null;
                 component.SprayCuringEndTime = sprayEndTime;
 
-                component.IsInStorage = LingTime != null;
-                component.InStorageTime = LingTime;
+                component.IsInStorage = inStorageTime != null;
+                component.InStorageTime = inStorageTime;
 
-                component.IsOutStorage = JZUserInTime != null;
-                component.OutStorageTime = JZUserInTime;
+                component.IsOutStorage = outStorageTime != null;
+                component.OutStorageTime = outStorageTime;
 
-                insertRecords.Add(component);
+                updateRecords.Add(component);
             }
         }
 
-        await _repository.UpdateManyAsync(insertRecords);
-        await _pouringOrderRecordRepository.InsertManyAsync(pouringOrderInsers);
+        await _repository.UpdateManyAsync(updateRecords);
+        await _pouringOrderRecordRepository.InsertManyAsync(pouringOrderInserts);
         return msg.ToString();
 
     }
@@ -239,28 +239,26 @@ public class ProductionImportTZService : ProductionAppService, IProductionImport
     {
         ICell cell = row.GetCell(cellnum);
         if (cell == null) return null;
+        if (cell.CellType == CellType.Blank) return null;
+        if (cell.CellType == CellType.String)
         {
-            if (cell.CellType == CellType.Blank) return null;
-            if (cell.CellType == CellType.String)
+            if (cell.StringCellValue == "已架")
+                return DateTime.Today;
+            try
             {
-                if (cell.StringCellValue == "已架")
-                    return DateTime.Today;
-                try
-                {
 
-                    return Convert.ToDateTime(cell.StringCellValue.Replace("20223", "2023").Replace(".", "-"));
-                }
-                catch
-                {
-                    return null;
-                }
-
+                return Convert.ToDateTime(cell.StringCellValue.Replace("20223", "2023").Replace(".", "-"));
+            }
+            catch
+            {
+                return null;
             }
 
-            if (cell.CellType == CellType.Numeric)
-                return cell.DateCellValue;
-            return null;
         }
+
+        if (cell.CellType == CellType.Numeric)
+            return cell.DateCellValue;
+        return null;
     }
 
     protected virtual string GetCellString(IRow row, int cellnum)
