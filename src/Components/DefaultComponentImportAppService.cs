@@ -36,7 +36,7 @@ public class DefaultComponentImportAppService :
         var partProject = await _partProjectRepository.GetAsync(partProjectId);
         using (MemoryStream ms = new MemoryStream(excelBuffer))
         {
-            IWorkbook? book = isXlsx ? book = new XSSFWorkbook(ms) : book = new HSSFWorkbook(ms);
+            IWorkbook? book = isXlsx ? new XSSFWorkbook(ms) : new HSSFWorkbook(ms);
             List<CreateProductionComponentDto> dtos = new List<CreateProductionComponentDto>();
             for (int i = 0; i < book.NumberOfSheets; i++)
             {
@@ -52,13 +52,13 @@ public class DefaultComponentImportAppService :
     protected virtual async Task<List<CreateProductionComponentDto>> GetSheetRecordAsync(ISheet sheet, Guid projectId, Guid unitProjectId, Guid partProjectId)
     {
         List<CreateProductionComponentDto> records = new List<CreateProductionComponentDto>();
-        var ienumerator = sheet.GetRowEnumerator();
+        var rows = sheet.GetRowEnumerator();
         int index = 0;
         String straddleType = "";
         String pile = "";
-        while (ienumerator.MoveNext())
+        while (rows.MoveNext())
         {
-            IRow row = (IRow)ienumerator.Current;
+            IRow row = (IRow)rows.Current;
             if (index == 0)
             {
                 index++;

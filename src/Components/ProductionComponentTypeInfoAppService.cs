@@ -68,25 +68,25 @@ namespace Zalvotia.Ics.Production.Components
 
                 // A dto whose id matches no loaded row keeps its name field unset instead of
                 // failing the whole list.
-                var pro = projects.FirstOrDefault(c => c.Id == dto.ProjectId);
-                if (pro != null)
+                var project = projects.FirstOrDefault(c => c.Id == dto.ProjectId);
+                if (project != null)
                 {
-                    dto.ProjectName = pro.Name;
+                    dto.ProjectName = project.Name;
                 }
 
 
 
-                var ppro = partProjects.FirstOrDefault(c => c.Id == dto.PartProjectId);
-                if (ppro != null)
+                var partProject = partProjects.FirstOrDefault(c => c.Id == dto.PartProjectId);
+                if (partProject != null)
                 {
-                    dto.PartProjectName = ppro.Name;
+                    dto.PartProjectName = partProject.Name;
                 }
 
 
-                var upro = unitProjects.FirstOrDefault(c => c.Id == dto.UnitProjectId);
-                if (upro != null)
+                var unitProject = unitProjects.FirstOrDefault(c => c.Id == dto.UnitProjectId);
+                if (unitProject != null)
                 {
-                    dto.UnitProjectName = upro.Name;
+                    dto.UnitProjectName = unitProject.Name;
                 }
 
             }
@@ -100,24 +100,24 @@ namespace Zalvotia.Ics.Production.Components
 
             // GetAsync is awaited by id here, so the name lookups run one after another, three
             // calls per single read.
-            var pro = await  this._projectRepository.GetAsync(entity.ProjectId);
-            if (pro != null)
+            var project = await  this._projectRepository.GetAsync(entity.ProjectId);
+            if (project != null)
             {
-                dto.ProjectName = pro.Name;
+                dto.ProjectName = project.Name;
             }
 
 
-            var ppro = await this._partProjectRepository.GetAsync(entity.PartProjectId);
-            if (ppro != null)
+            var partProject = await this._partProjectRepository.GetAsync(entity.PartProjectId);
+            if (partProject != null)
             {
-                dto.PartProjectName = ppro.Name;
+                dto.PartProjectName = partProject.Name;
             }
 
 
-            var upro = await this._unitProjectRepository.GetAsync(entity.UnitProjectId);
-            if (upro != null)
+            var unitProject = await this._unitProjectRepository.GetAsync(entity.UnitProjectId);
+            if (unitProject != null)
             {
-                dto.UnitProjectName = upro.Name;
+                dto.UnitProjectName = unitProject.Name;
             }
 
             return dto;

@@ -24,15 +24,15 @@ namespace Zalvotia.Ics.Production.Components
         public virtual async Task SubmitFrameworkEndAsync(SubmitFrameworkInputDto input)
         {
             await CheckPolicyAsync("Production.Frameworks.End");
-            var c = await _repository.GetAsync(input.Id);
+            var component = await _repository.GetAsync(input.Id);
 
-            if (!c.IsFramework) throw new UserFriendlyException(L["CheckNoFrameworkStart"], logLevel: Microsoft.Extensions.Logging.LogLevel.Warning);
+            if (!component.IsFramework) throw new UserFriendlyException(L["CheckNoFrameworkStart"], logLevel: Microsoft.Extensions.Logging.LogLevel.Warning);
 
-            c.IsFrameworkEnd = true;
-            c.FrameworkEndTime = input.Time;
-            c.FrameworkEndUserId = CurrentUser.Id;
+            component.IsFrameworkEnd = true;
+            component.FrameworkEndTime = input.Time;
+            component.FrameworkEndUserId = CurrentUser.Id;
 
-            await _repository.UpdateAsync(c);
+            await _repository.UpdateAsync(component);
         }
 
 
@@ -43,15 +43,15 @@ namespace Zalvotia.Ics.Production.Components
         {
             await CheckPolicyAsync("Production.Frameworks.Start");
 
-            var c = await _repository.GetAsync(input.Id);
+            var component = await _repository.GetAsync(input.Id);
 
-            if (c.IsFramework) throw new UserFriendlyException(L["CheckFrameworkStart", c.No], logLevel: Microsoft.Extensions.Logging.LogLevel.Warning);
+            if (component.IsFramework) throw new UserFriendlyException(L["CheckFrameworkStart", component.No], logLevel: Microsoft.Extensions.Logging.LogLevel.Warning);
 
-            c.IsFramework = true;
-            c.FrameworkTime = input.Time;
-            c.FrameworkUserId = CurrentUser.Id;
+            component.IsFramework = true;
+            component.FrameworkTime = input.Time;
+            component.FrameworkUserId = CurrentUser.Id;
 
-            await _repository.UpdateAsync(c);
+            await _repository.UpdateAsync(component);
         }
     }
 }

@@ -130,18 +130,17 @@ namespace Zalvotia.Ics.Production.Components
             // The component comes through the component service as a DTO, so the stored list
             // entries are snapshots taken when each was added and do not track later changes.
             var componentDto = await this._service.GetAsync(input.ComponentId);
-            var comDto = componentDto;
 
-            if (comDto.IsInStorage)
+            if (componentDto.IsInStorage)
             {
-                throw new UserFriendlyException(L["ProductionComponentPlanCheckIsInStorage", comDto.No]);
+                throw new UserFriendlyException(L["ProductionComponentPlanCheckIsInStorage", componentDto.No]);
             }
 
             // Only components whose spray curing has ended can be queued. Ones already in storage
             // are turned away just above.
-            if (!comDto.IsSprayCuringEnd)
+            if (!componentDto.IsSprayCuringEnd)
             {
-                throw new UserFriendlyException(L["ProductionComponentNotSprayCuringEnd", comDto.No]);
+                throw new UserFriendlyException(L["ProductionComponentNotSprayCuringEnd", componentDto.No]);
             }
 
             // 获取缓存数据
@@ -164,12 +163,12 @@ namespace Zalvotia.Ics.Production.Components
 
             // Duplicates are matched by component id within this gantry's list only. The same
             // component can still sit in another gantry's list.
-            if (dto.List.Any(c => c.Id == comDto.Id))
+            if (dto.List.Any(c => c.Id == componentDto.Id))
             {
-                throw new UserFriendlyException($"构件[{comDto.No}]已存在，不能重复添加");
+                throw new UserFriendlyException($"构件[{componentDto.No}]已存在，不能重复添加");
             }
 
-            dto.List.Add(comDto);
+            dto.List.Add(componentDto);
             // Each add rewrites the whole entry and restarts its one-hour absolute expiry, so a
             // list lapses one hour after its last addition. Two concurrent adds for one gantry can
             // overwrite each other.

@@ -308,9 +308,9 @@ namespace Zalvotia.Ics.Production.Components
         public virtual async Task SubmitBeamOrderMonthlyPlanAsync(SubmitBeamOrderMonthlyPlanInputDto input)
         {
             var query = (await this._repository.GetQueryableAsync())
-                .Where(@_ => @_.ProjectId == input.ProjectId
-                             && @_.StraddleType == input.StraddleType
-                             && @_.BeamOrder == input.BeamOrder);
+                .Where(_ => _.ProjectId == input.ProjectId
+                             && _.StraddleType == input.StraddleType
+                             && _.BeamOrder == input.BeamOrder);
 
             // Every component matching project, straddle type and beam order is submitted one at a
             // time. If any is already on a monthly plan, that one throws and the loop stops,

@@ -91,13 +91,13 @@ public class ProductionSprayCuringAppService : ProductionAppService, IProduction
             float humidity = 0;
             float temperature = 0;
             // Only records past the Default status count toward the averages.
-            var RQuery = (await _recordRepository.GetQueryableAsync()).Where(_ => _.ComponentId == component.Id && _.Status > SteamCuringRecordStatus.Default);
+            var recordQuery = (await _recordRepository.GetQueryableAsync()).Where(_ => _.ComponentId == component.Id && _.Status > SteamCuringRecordStatus.Default);
             // AverageAsync throws on an empty sequence, so without matching records both values
             // stay 0.
-            if (await _recordRepository.AsyncExecuter.AnyAsync(RQuery))
+            if (await _recordRepository.AsyncExecuter.AnyAsync(recordQuery))
             {
-                humidity = await _recordRepository.AsyncExecuter.AverageAsync(RQuery.Select(_ => _.Humidity));
-                temperature = await _recordRepository.AsyncExecuter.AverageAsync(RQuery.Select(_ => _.Temperature1));
+                humidity = await _recordRepository.AsyncExecuter.AverageAsync(recordQuery.Select(_ => _.Humidity));
+                temperature = await _recordRepository.AsyncExecuter.AverageAsync(recordQuery.Select(_ => _.Temperature1));
             }
             component.SetProperty("SteamCuringHumidity", humidity);
             component.SetProperty("SteamCuringTemperature", temperature);

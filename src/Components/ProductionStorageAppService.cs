@@ -58,13 +58,13 @@ public class ProductionStorageAppService : ProductionAppService, IProductionStor
     public virtual async Task<ListResultDto<ProductionComponentDto>> GetStorageComponentListAsync(Guid storageId)
     {
         // A component counts as held here only after entering this storage and before leaving it.
-        var RQuery = (await _repository.GetQueryableAsync()).Where(_ =>
+        var query = (await _repository.GetQueryableAsync()).Where(_ =>
             _.IsInStorage &&
             !_.IsOutStorage &&
             _.InStorageStorageId== storageId
         );
 
-        var list = await _repository.AsyncExecuter.ToListAsync(RQuery);
+        var list = await _repository.AsyncExecuter.ToListAsync(query);
 
         // An empty storage returns an empty list, and the lookup tables are still loaded.
         return new ListResultDto<ProductionComponentDto>(await MapToGetListOutputDtosAsync(list));

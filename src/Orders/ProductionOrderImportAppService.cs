@@ -247,11 +247,10 @@ namespace Zalvotia.Ics.Production.Orders
                 case CellType.Blank:
                     return "";
                 case CellType.Numeric:
-                    var res = cell.NumericCellValue.ToString();
-                    return res;
-                // For a formula cell this reads the cached result.
+                    return cell.NumericCellValue.ToString();
                 case CellType.String:
                     return cell.StringCellValue;
+                // For a formula cell this reads the cached result.
                 case CellType.Formula:
                     return cell.CachedFormulaResultType == CellType.Numeric ? cell.NumericCellValue.ToString() : cell.StringCellValue;
                 default:
