@@ -62,8 +62,8 @@ public class ProductionComponentLocalEventHandler(
             entity.CurrentState = currentState;
             // The settings lookup uses the step after the new state, so the group hears about what
             // comes next. States with no successor map to UnKnown and usually find no setting.
-            var NextProductionProcesses = GetNextProductionProcesses(entity.CurrentState);
-            var processesSetting = await processesSettingRepository.FindAsync(_=>_.Processes==NextProductionProcesses);
+            var nextProductionProcesses = GetNextProductionProcesses(entity.CurrentState);
+            var processesSetting = await processesSettingRepository.FindAsync(_=>_.Processes==nextProductionProcesses);
 
             await SendSmsAsync(entity, processesSetting);
         }
@@ -84,31 +84,30 @@ public class ProductionComponentLocalEventHandler(
             }
             entity.CurrentState = ProductionComponentCurrentState.ProductionSprayCuring;
         }
-        var component = entity;
 
-        if (component.CurrentState == ProductionComponentCurrentState.ProductionSprayCuring)
+        if (entity.CurrentState == ProductionComponentCurrentState.ProductionSprayCuring)
         {
             // A pedestal is freed in one of three cases: it still points at this component, or it
             // holds a plan whose other components are all curing, or the plan has no other
             // components.
-            if (component.PlanPedestalId != null)
+            if (entity.PlanPedestalId != null)
             {
-                var planPedestall = await pedestalRepository.GetAsync(component.PlanPedestalId.Value);
+                var planPedestal = await pedestalRepository.GetAsync(entity.PlanPedestalId.Value);
                 // The pedestal's ComponentId may hold this component's id or a line plan's id; the
                 // else branch treats it as a plan id.
-                if (planPedestall.ComponentId==entity.Id)
+                if (planPedestal.ComponentId==entity.Id)
                 {
-                    planPedestall.ComponentId = null;
-                    planPedestall.ComponentCode = "";
-                    planPedestall.State = PrefabricationYardPedestalState.Free;
-                    planPedestall.Remark = $"ProductionComponentLocalEventHandler 3:{DateTime.Now}";
+                    planPedestal.ComponentId = null;
+                    planPedestal.ComponentCode = "";
+                    planPedestal.State = PrefabricationYardPedestalState.Free;
+                    planPedestal.Remark = $"ProductionComponentLocalEventHandler 3:{DateTime.Now}";
                 }
                 else
                 {
-                    if (planPedestall.ComponentId != null)
+                    if (planPedestal.ComponentId != null)
                     {
                         var productionLinePlan = (await linePlanRepository.GetQueryableAsync())
-                        .Where(_ => _.Id == planPedestall.ComponentId);
+                        .Where(_ => _.Id == planPedestal.ComponentId);
 
                         var plan = await linePlanRepository.AsyncExecuter.FirstOrDefaultAsync(productionLinePlan);
                         if (plan != null)
@@ -116,7 +115,7 @@ public class ProductionComponentLocalEventHandler(
                             // Empty entries in ComponentIdArr are skipped; Guid.Parse throws on a
                             // malformed one, which fails the whole handler.
                             var componentIdArr = plan.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(Guid.Parse)
-                             .Where(c => c != component.Id).ToArray();
+                             .Where(c => c != entity.Id).ToArray();
                             if (componentIdArr.Any())
                             {
                                 var query=await repository.GetQueryableAsync();
@@ -127,18 +126,18 @@ public class ProductionComponentLocalEventHandler(
                                 if (!await repository.AsyncExecuter.AnyAsync(query
                                     .Where(_=> componentIdArr.Contains(_.Id) &&  !_.IsSprayCuring)))
                                 {
-                                    planPedestall.ComponentId = null;
-                                    planPedestall.ComponentCode = "";
-                                    planPedestall.State = PrefabricationYardPedestalState.Free;
-                                    planPedestall.Remark = $"ProductionComponentLocalEventHandler 1:{DateTime.Now}";
+                                    planPedestal.ComponentId = null;
+                                    planPedestal.ComponentCode = "";
+                                    planPedestal.State = PrefabricationYardPedestalState.Free;
+                                    planPedestal.Remark = $"ProductionComponentLocalEventHandler 1:{DateTime.Now}";
                                 }
                             }
                             else
                             {
-                                planPedestall.ComponentId = null;
-                                planPedestall.ComponentCode = "";
-                                planPedestall.State = PrefabricationYardPedestalState.Free;
-                                planPedestall.Remark = $"ProductionComponentLocalEventHandler 2:{DateTime.Now}";
+                                planPedestal.ComponentId = null;
+                                planPedestal.ComponentCode = "";
+                                planPedestal.State = PrefabricationYardPedestalState.Free;
+                                planPedestal.Remark = $"ProductionComponentLocalEventHandler 2:{DateTime.Now}";
                             } 
                         }
                     }
@@ -162,8 +161,8 @@ public class ProductionComponentLocalEventHandler(
         if (!setting.MessageGroupId.HasValue)
         {
             return;
-        } var project = await projectInfoRepository.GetAsync(entity.ProjectId);
-        var clientName = entity.No;
+        }
+        var project = await projectInfoRepository.GetAsync(entity.ProjectId);
         var sendRecord =
             new MessageCenterWxRecordEto
             {
@@ -171,7 +170,7 @@ public class ProductionComponentLocalEventHandler(
                 TenantId = entity.TenantId,
                 SourceData = "",
                 ProjectName = project.Name,
-                ClientName = clientName,
+                ClientName = entity.No,
                 AlarmType = l["ProductionProcesses." + setting.Processes.ToString()],
                 AlarmTime = DateTime.Now,
                 GroupId = setting.MessageGroupId.Value,

@@ -57,9 +57,9 @@ public class ProductionComponentTypeInfoLocalEventHandler(IAbpLazyServiceProvide
         // the type.
         if (list.Any(c => c.IsPlan))
         {
-            var strs = list.Where(c => c.IsPlan).Select(c => c.No).ToArray();
+            var plannedNos = list.Where(c => c.IsPlan).Select(c => c.No).ToArray();
             throw new UserFriendlyException(L["ProductionComponentTypeInfoDeleteCheckMessage",
-                string.Join(",", strs)]);
+                string.Join(",", plannedNos)]);
         }
 
         foreach (var component in list)

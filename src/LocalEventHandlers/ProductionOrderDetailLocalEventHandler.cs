@@ -36,7 +36,7 @@ public class ProductionOrderDetailLocalEventHandler :
 
     public ProductionOrderDetailLocalEventHandler(
         ILogger<ProductionOrderDetailLocalEventHandler> logger, Volo.Abp.Data.IDataFilter dataFilter,
-        IObjectMapper objectMapper, IProductionComponentRepository repository, IProductionComponentAppService servicer,
+        IObjectMapper objectMapper, IProductionComponentRepository repository, IProductionComponentAppService service,
         IProductionOrderRepository orderRepository, IProductionOrderDetailRepository orderDetailRepository,
         IProductionComponentTypeInfoRepository typeInfoRepository)
     {
@@ -45,7 +45,7 @@ public class ProductionOrderDetailLocalEventHandler :
 
         ObjectMapper = objectMapper;
         _repository = repository;
-        _service = servicer;
+        _service = service;
         _orderRepository = orderRepository;
         _orderDetailRepository = orderDetailRepository;
         _typeInfoRepository = typeInfoRepository;
@@ -58,8 +58,6 @@ public class ProductionOrderDetailLocalEventHandler :
     public virtual async Task HandleEventAsync(EntityCreatedEventData<ProductionOrderDetail> eventData)
     {
         if (!IsEnable) return;
-
-        var orderDetail = eventData.Entity;
     }
 
     public virtual async Task HandleEventAsync(EntityChangedEventData<ProductionOrderDetail> eventData)
@@ -159,9 +157,7 @@ public class ProductionOrderDetailLocalEventHandler :
 
         // With no other matching lines the sum is zero, so the total is just this line's Count; a
         // deleted line adds nothing.
-        var detailCount = await _orderDetailRepository.AsyncExecuter.SumAsync(countQuery) + (detail.IsDeleted ? 0 : detail.Count);
-
-        return detailCount;
+        return await _orderDetailRepository.AsyncExecuter.SumAsync(countQuery) + (detail.IsDeleted ? 0 : detail.Count);
     }
 
     private async Task<ProductionOrder?> GetOrderAsync(Guid orderId)

@@ -40,15 +40,15 @@ namespace Zalvotia.Ics.Production.LocalEventHandlers
             if (entity.IsDeleted && entity.CurrentStep != ProductionPouringOrderStep.TaskOrder && entity.CurrentStep != ProductionPouringOrderStep.NotBinded) throw new UserFriendlyException(L["CanNotDeletedStateIsChecked"]);
 
 
-            var c = await _componentRepository.FirstOrDefaultAsync(_ => _.Id == entity.ComponentId);
+            var component = await _componentRepository.FirstOrDefaultAsync(_ => _.Id == entity.ComponentId);
             // A record whose component is not found is ignored rather than treated as an error.
-            if (c == null) return;
+            if (component == null) return;
 
             // A live record marks the component as poured and copies its time and step; a deleted
             // one clears them to null and the default step.
-            c.IsPouringOrder = !entity.IsDeleted;
-            c.PouringOrderTime = c.IsPouringOrder ? entity.PouringTime : null;
-            c.PouringOrderStep = c.IsPouringOrder ? entity.CurrentStep : default;
+            component.IsPouringOrder = !entity.IsDeleted;
+            component.PouringOrderTime = component.IsPouringOrder ? entity.PouringTime : null;
+            component.PouringOrderStep = component.IsPouringOrder ? entity.CurrentStep : default;
         }
         protected virtual IStringLocalizer CreateLocalizer()
         {
