@@ -97,19 +97,19 @@ public class ProductionAreaAppService : CrudAppService<ProductionArea, Productio
 
 		// Loads every area type once per call, not once per area, so the loop below matches in
 		// memory; the whole type table is read even when the page holds few areas.
-		var PA = await _typeRepository.GetListAsync(includeDetails: false);
+		var areaTypes = await _typeRepository.GetListAsync(includeDetails: false);
 
 		foreach (var dto in dtos)
 		{
 			// An area whose type id matches no loaded type keeps its type name, code, image and
 			// colour unset instead of failing.
-			var PAno = PA.FirstOrDefault(c => c.Id == dto.AreaTypeId);
-			if (PAno != null)
+			var areaType = areaTypes.FirstOrDefault(c => c.Id == dto.AreaTypeId);
+			if (areaType != null)
 			{
-				dto.AreaTypeName = PAno.Name;
-				dto.AreaTypeCode = PAno.Code;
-				dto.ImgUrl = PAno.ImgUrl;
-				dto.Color = PAno.Color;
+				dto.AreaTypeName = areaType.Name;
+				dto.AreaTypeCode = areaType.Code;
+				dto.ImgUrl = areaType.ImgUrl;
+				dto.Color = areaType.Color;
 			}
 		}
 

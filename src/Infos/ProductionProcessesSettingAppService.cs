@@ -24,9 +24,7 @@ public class ProductionProcessesSettingAppService(IProductionProcessesSettingRep
     /// </summary>
     protected override async Task<IQueryable<ProductionProcessesSetting>> CreateFilteredQueryAsync(Dtos.ProductionProcessesSettingGetListInput input)
     {
-        var query = await base.CreateFilteredQueryAsync(input);
-
-        return query;
+        return await base.CreateFilteredQueryAsync(input);
     }
 
     public async override Task<PagedResultDto<Dtos.ProductionProcessesSettingDto>> GetListAsync(Dtos.ProductionProcessesSettingGetListInput input)

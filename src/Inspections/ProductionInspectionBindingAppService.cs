@@ -151,8 +151,8 @@ namespace Zalvotia.Ics.Production.Inspections
             var pedestalRepository = LazyServiceProvider.GetRequiredService <IPrefabricationYardPedestalRepository>();
             // Throws if the component does not exist, so defaults are never proposed for an
             // unknown id.
-            var com = await _componentRepository.GetAsync(componentId);
-            string Position = "";
+            var component = await _componentRepository.GetAsync(componentId);
+            string position = "";
             // When the setting is absent the default is Componen, so the position stays empty
             // unless PourOrder is configured.
             var inspectionPositionFrom = await SettingProvider.GetAsync("Production.InspectionPositionFrom", (int)InspectionPositionFrom.Componen);
@@ -161,11 +161,11 @@ namespace Zalvotia.Ics.Production.Inspections
                 // Takes the planned pedestal's name as the position. A component with no planned
                 // pedestal yields an empty string; GetAsync on a pedestal id that no longer exists
                 // throws.
-                Position = com.PlanPedestalId == null ? "" : (await pedestalRepository.GetAsync(com.PlanPedestalId.Value)).Name;
+                position = component.PlanPedestalId == null ? "" : (await pedestalRepository.GetAsync(component.PlanPedestalId.Value)).Name;
             }
             else
             {
-                Position = "";  
+                position = "";  
             }
             
 
@@ -176,7 +176,7 @@ namespace Zalvotia.Ics.Production.Inspections
                 ComponentId = componentId,
                 State = ProductionInspectionState.QualityNormal,
                 RecordTime=DateTime.Now,
-                Position= Position
+                Position= position
             };
         }
     }

@@ -91,9 +91,9 @@ namespace Zalvotia.Ics.Production.Plans
 
             foreach (var id in ids) 
             {
-                var com = await _componentRepository.GetAsync(Guid.Parse(id));
+                var component = await _componentRepository.GetAsync(Guid.Parse(id));
                 
-                codeList.Add(com.No);                
+                codeList.Add(component.No);                
             }
 
             // Codes are joined in the same order as the ids, so position N in both lists refers to
@@ -159,26 +159,26 @@ namespace Zalvotia.Ics.Production.Plans
                 var index = 0;
                 foreach (var id in plan.ComponentIdArr) 
                 {
-                    var com = await _componentRepository.GetAsync(id);
+                    var component = await _componentRepository.GetAsync(id);
 
                     // A component can belong to only one plan at a time. Any component that is
                     // already planned rejects the whole request, naming its code.
-                    if (com.IsPlan)
-                        throw new UserFriendlyException(L["ProductionComponentPlanCheckIsPlan",com.No]);
+                    if (component.IsPlan)
+                        throw new UserFriendlyException(L["ProductionComponentPlanCheckIsPlan",component.No]);
 
-                    if(com.IsInStorage)
-                        throw new UserFriendlyException(L["ProductionComponentPlanCheckIsInStorage",com.No]);
+                    if(component.IsInStorage)
+                        throw new UserFriendlyException(L["ProductionComponentPlanCheckIsInStorage",component.No]);
 
-                    com.Type=typeCode;
-                    com.IsPlan = true;
-                    com.PlanTime = input.PlanTime;
+                    component.Type=typeCode;
+                    component.IsPlan = true;
+                    component.PlanTime = input.PlanTime;
                     // Any remark left from earlier planning is cleared.
-                    com.PlanRemark = "";
-                    com.PlanPedestalId = input.PedestalId;
-                    com.PedestalId = input.PedestalId;
-                    com.LinePlanId = plan.Id;
-                    com.LinePlanIndex = index++;
-                    updateList.Add(com);
+                    component.PlanRemark = "";
+                    component.PlanPedestalId = input.PedestalId;
+                    component.PedestalId = input.PedestalId;
+                    component.LinePlanId = plan.Id;
+                    component.LinePlanIndex = index++;
+                    updateList.Add(component);
                 }
                 
                 // All components are written in one batch, and only after every component has
@@ -233,17 +233,17 @@ namespace Zalvotia.Ics.Production.Plans
 
         public virtual async Task<List<ProductionComponentDto>> GetComponentListAsync(Guid id)
         {
-            var productionLine = await _repository.GetAsync(id);
+            var linePlan = await _repository.GetAsync(id);
 
             // A plan with a null or empty id string returns an empty list rather than failing.
-            if (productionLine.ComponentIdArr == null || productionLine.ComponentIdArr.Length == 0)
+            if (linePlan.ComponentIdArr == null || linePlan.ComponentIdArr.Length == 0)
                 return new List<ProductionComponentDto>();
 
             var componentList = new List<ProductionComponentDto>();
 
             // Components come back in the order stored in the plan. Each id goes through the
             // component app service, so its own mapping and permission checks apply.
-            foreach (var compId in productionLine.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries)) 
+            foreach (var compId in linePlan.ComponentIdArr.Split(',', StringSplitOptions.RemoveEmptyEntries)) 
             {
                 var componentId = Guid.Parse(compId);
 

@@ -21,7 +21,7 @@ namespace Zalvotia.Ics.Production.PouringOrders;
 public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionPouringOrderRecord, ProductionPouringOrderRecordDto, Guid, ProductionPouringOrderRecordGetListInput, CreateProductionPouringOrderRecordDto, UpdateProductionPouringOrderRecordDto>, IProductionPouringOrderRecordAppService
 {
     private readonly IProductionPouringOrderRecordRepository _repository;
-    private readonly IProductionComponentRepository _commponentRepository;
+    private readonly IProductionComponentRepository _componentRepository;
     private readonly IIdentityUserRepository _identityUserRepository;
     private readonly IProjectInfoRepository _projectInfoRepository;
     private readonly ISettingProvider _settingProvider;
@@ -32,7 +32,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
     protected override string DeletePolicyName { get; set; } = "Production.ProductionPouringOrderRecord.Delete";
 
     public ProductionPouringOrderRecordAppService(IProductionPouringOrderRecordRepository repository
-        , IProductionComponentRepository commponentRepository
+        , IProductionComponentRepository componentRepository
         , IIdentityUserRepository identityUserRepository
         , IProjectInfoRepository projectInfoRepository
         , ISettingProvider settingProvider
@@ -41,7 +41,7 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
         base.LocalizationResource = typeof(ProductionResource);
         base.ObjectMapperContext = typeof(ProductionApplicationModule);
         _repository = repository;
-        _commponentRepository = commponentRepository;
+        _componentRepository = componentRepository;
         _identityUserRepository = identityUserRepository;
         _projectInfoRepository = projectInfoRepository;
         _settingProvider = settingProvider;
@@ -65,9 +65,9 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
                     break;
                 case ProductionPouringOrderQueryType.InSecurity:
                     if (await FeatureChecker.IsEnabledAsync("Ics.Production.EnablePouringOrderQuality"))
-                        query = query.Where(_ => (int)_.QualityState == (int)ProductionPouringOrderCheckState.Agree);
+                        query = query.Where(_ => _.QualityState == ProductionPouringOrderCheckState.Agree);
                     else
-                        query = query.Where(_ => (int)_.State == (int)ProductionPouringOrderCheckState.Agree);
+                        query = query.Where(_ => _.State == ProductionPouringOrderCheckState.Agree);
                     break;
             }
         }
@@ -101,8 +101,8 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
     {
         var dto = await base.MapToGetOutputDtoAsync(entity);
 
-        var commpont = await _commponentRepository.GetAsync(dto.ComponentId);
-        dto.ComponentNo = commpont != null ? commpont.No : "";
+        var component = await _componentRepository.GetAsync(dto.ComponentId);
+        dto.ComponentNo = component != null ? component.No : "";
 
         var project = await _projectInfoRepository.FindAsync(_ => _.Id == dto.ProjectId);
         dto.ProjectName = project == null ? "" : project.Name;
@@ -131,16 +131,16 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
     public override async Task<ProductionPouringOrderRecordDto> CreateAsync(CreateProductionPouringOrderRecordDto input)
     {
         await CheckCreatePolicyAsync();
-        var com = await _commponentRepository.GetAsync(input.ComponentId);
-        if (com.IsPouringOrder)
+        var component = await _componentRepository.GetAsync(input.ComponentId);
+        if (component.IsPouringOrder)
         {
-            throw new UserFriendlyException("CreatePouringOrderRecordCheckIsPouringOrderFail", "Ics.Production:100001", null, null, LogLevel.Warning).WithData("No", com.No);
+            throw new UserFriendlyException("CreatePouringOrderRecordCheckIsPouringOrderFail", "Ics.Production:100001", null, null, LogLevel.Warning).WithData("No", component.No);
         }
 
         var entity = await MapToEntityAsync(input);
-        entity.ProjectId = com.ProjectId;
-        entity.PartProjectId = com.PartProjectId;
-        entity.UnitProjectId = com.UnitProjectId;
+        entity.ProjectId = component.ProjectId;
+        entity.PartProjectId = component.PartProjectId;
+        entity.UnitProjectId = component.UnitProjectId;
         entity.CurrentStep = entity.State == ProductionPouringOrderCheckState.Agree ? ProductionPouringOrderStep.Quality : ProductionPouringOrderStep.Pouring;
 
         TryToSetTenantId(entity);
@@ -217,12 +217,12 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
     public virtual async Task<PagedResultDto<ProductionComponentPouringOrderRecordDto>> GetComponentListAsync(ProductionPouringOrderRecordGetListInput input)
     {
         var query = await CreateFilteredQueryAsync(input);
-        var com = await _commponentRepository.GetQueryableAsync();
+        var components = await _componentRepository.GetQueryableAsync();
 
         //自上而下的联表查询，可以保证查询出来的记录是一对一的，不会出现一个混凝土构件记录跟多个构件记录关联
         var complexQuery = 
             from P in query
-            join C in com on P.ComponentId equals C.Id
+            join C in components on P.ComponentId equals C.Id
             select new ProductionComponentPouringOrderRecordDto()
             {
                 Id = P.Id,
@@ -322,8 +322,8 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
 
     public virtual async Task<ProductionPouringOrderRecordDto> GetDefaultAsync(Guid componentId)
     {
-        var com = await _commponentRepository.GetAsync(componentId);
-        var project = await _projectInfoRepository.GetAsync(com.ProjectId);
+        var component = await _componentRepository.GetAsync(componentId);
+        var project = await _projectInfoRepository.GetAsync(component.ProjectId);
         var defConsPos = await _settingProvider.GetAsync<int>("Production.DefConsPos", 0);
         var defBetLev = await _settingProvider.GetOrNullAsync("Production.DefBetLev");
         var defRecipe = await _settingProvider.GetOrNullAsync("Production.DefRecipe");
@@ -331,11 +331,11 @@ public class ProductionPouringOrderRecordAppService : CrudAppService<ProductionP
         {
             Code = await _repository.GetNewCodeAsync(),
             ProjectName = project.Name,
-            ComponentId = com.Id,
-            ComponentNo = com.No,
+            ComponentId = component.Id,
+            ComponentNo = component.No,
             PouringTime = DateTime.Today,
             WorkerName = CurrentUser.Name,
-            ConsPos = defConsPos == 1 ? com.No : "",
+            ConsPos = defConsPos == 1 ? component.No : "",
             BetLev = defBetLev,
             Recipe = defRecipe
         };

@@ -282,13 +282,13 @@ namespace Zalvotia.Ics.Production.Reports
                 }
             }
 
-            List<ProjectCountListDto> dtos11 = new List<ProjectCountListDto>();
+            List<ProjectCountListDto> sortedDtos = new List<ProjectCountListDto>();
 
             // Each OrderBy replaces the previous ordering except as a tie-breaker, so the final
             // order is ProjectId, then UnitProjectId, then PartProjectId, then Progress
             // descending. Reordering these calls changes the row order.
-            dtos11.AddRange(dtos.OrderByDescending(c => c.Progress).OrderBy(c => c.PartProjectId).OrderBy(c => c.UnitProjectId).OrderBy(c => c.ProjectId));
-            return new ListResultDto<ProjectCountListDto>(dtos11);
+            sortedDtos.AddRange(dtos.OrderByDescending(c => c.Progress).OrderBy(c => c.PartProjectId).OrderBy(c => c.UnitProjectId).OrderBy(c => c.ProjectId));
+            return new ListResultDto<ProjectCountListDto>(sortedDtos);
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace Zalvotia.Ics.Production.Reports
                 || (x.InStorageTime >= input.StartDate && x.InStorageTime < input.EndDate)
                 || (x.OutStorageTime >= input.StartDate && x.OutStorageTime < input.EndDate));
 
-            var query1 = componentQueryable.GroupBy(x => new
+            var query = componentQueryable.GroupBy(x => new
             {
                 x.ProjectId,
                 x.UnitProjectId,
@@ -350,7 +350,7 @@ namespace Zalvotia.Ics.Production.Reports
             }).OrderBy(_ => _.ProjectId).ThenBy(_ => _.UnitProjectId).ThenBy(_ => _.PartProjectId).ThenBy(_ => _.BeamOrder);
 
             // This is a synchronous ToList on the queryable, so it runs outside AsyncExecuter.
-            var result = query1.ToList();
+            var result = query.ToList();
 
             var projects = await _projectInfoRepository.GetListAsync();
             var unitProject = await _unitProjectRepository.GetListAsync();
